@@ -1,0 +1,13 @@
+namespace East.WordTalker.AccessReading
+{
+	public partial class SearchPage
+	{
+		/// <summary>
+		/// Bound to SearchContext by the navigation context.
+		/// </summary>
+		public SearchPage()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using System.Windows.Media;
+using System.Collections.Generic;
+
+namespace East.WordTalker.Pane
+{
+    /// <summary>
+    /// Shapes shown in the designer only, mirroring the names the list binds to.
+    /// </summary>
+    internal class FileListPanelDesignData
+    {
+        public class _ListViewSource
+        {
+            public List<Item> View { get; set; }
+        }
+        public class Item
+        {
+            public ImageSource Icon { get; set; }
+            public string Name { get; set; }
+            public string Path { get; set; }
+            public int Rate { get; set; }
+            /// <summary>
+            /// Pin and Favorite are wrapped so bindings to Pin.Value and Favorite.Value resolve as
+            /// on the real items.
+            /// </summary>
+            public Property<bool> Pin { get; }
+            public Property<bool> Favorite { get; }
+            public bool Recent { get; set; }
+        }
+        public class Property<T>
+        {
+            public T Value { get; set; }
+        }
+
+        public _ListViewSource ListViewSource { get; } = new _ListViewSource();
+    }
+}
