@@ -23,6 +23,7 @@ namespace DictionaryLib.Common {
 
 		public static string IndexExe => GetFullPath(conf.AppSettings.Settings["MeCab.IndexExe"].Value);
 		public static string IpaDic => GetFullPath(conf.AppSettings.Settings["MeCab.IpaDic"].Value);
+		public static string IpaDicSource => GetFullPath(conf.AppSettings.Settings["MeCab.IpaDicSource"].Value);
 		public static Encoding Encoding => Encoding.GetEncoding(conf.AppSettings.Settings["MeCab.Encoding"].Value);
 
 		static Configuration conf = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);

@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using DictionaryLib.Common;
+using DictionaryLib.Controls;
+using DictionaryLib.Dictionary;
+using Xunit;
+
+namespace East.WordTalker.Tests {
+	public class UserDictionaryTests : IDisposable {
+		readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+		readonly string path;
+
+		public UserDictionaryTests() {
+			Directory.CreateDirectory(this.folder);
+			this.path = Path.Combine(this.folder, "user.csv");
+		}
+
+		public void Dispose() {
+			Directory.Delete(this.folder, true);
+		}
+
+		static WordInfo Word(string word, string yomi, string speechYomi, string note = null) {
+			return new UserDicEntryContext {
+				OriginalWord = word, Word = word, Yomi = yomi, SpeechYomi = speechYomi, Note = note,
+			}.ToWordInfo();
+		}
+
+		[Fact]
+		public void SavedWordsLoadBack() {
+			var dic = new UserDictionary(this.path, Encoding.GetEncoding(932));
+			var word = Word("晴天", "セイテン", "はれてん", "メモ, \"引用\" つき");
+			word.Update = new DateTime(2026, 12, 13, 10, 20, 30, DateTimeKind.Local);
+			word.Cost = 7;
+			dic.WordList.Add(word);
+			dic.Save();
+
+			var loaded = new UserDictionary(this.path, Encoding.GetEncoding(932)).WordList.Single();
+			foreach (var property in typeof(IWordInfo).GetProperties()) {
+				Assert.Equal(property.GetValue(word) ?? "", property.GetValue(loaded));
+			}
+			Assert.Empty(new UserDictionary(Path.Combine(this.folder, "none.csv"), Encoding.UTF8).WordList);
+		}
+
+		[Fact]
+		public void ExportedDictionaryGivesTheSpokenReading() {
+			var dic = new UserDictionary(this.path, Encoding.GetEncoding(932));
+			dic.WordList.Add(Word("晴天", "セイテン", "はれてん"));
+			dic.WordList.Add(Word("東西南北線", "トウザイナンボクセン", "とーざいなんぼくせん"));
+			dic.Export();
+
+			var nodes = new MeCab(this.path).Parse("本日は晴天なり。東西南北線に乗る").ToList();
+			Assert.Equal("はれてん", nodes.Single(n => n.Surface == "晴天").GetReadingText());
+			Assert.Equal("とーざいなんぼくせん", nodes.Single(n => n.Surface == "東西南北線").GetReadingText());
+			Assert.Null(nodes.Single(n => n.Surface == "本日").GetReadingText());
+		}
+
+		[Fact]
+		public void EditedEntryKeepsItsIdAndFeature() {
+			var info = Word("晴天", "セイテン", "はれてん");
+			info.Feature1 = "名詞";
+			info.Feature2 = "固有名詞";
+			info.Feature3 = "地域";
+			info.Feature4 = "一般";
+
+			var entry = new UserDicEntryContext(info);
+
+			Assert.Contains(entry.Feature, MeCabFeature.All);
+			Assert.Equal("名詞,固有名詞,地域,一般", entry.Feature.ToString());
+			Assert.Equal(info.Id, entry.ToWordInfo().Id);
+			Assert.NotEqual(info.Id, new UserDicEntryContext().Id);
+		}
+	}
+}
