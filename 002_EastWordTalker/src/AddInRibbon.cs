@@ -115,10 +115,10 @@ namespace East.WordTalker
         /// </summary>
         public bool ControlEnabled
         {
-            // When the license store reports Unlicensed this getter returns false whatever the
+            // When the license store reports Disabled this getter returns false whatever the
             // stored flag holds, so every control bound to RibbonControl_getEnabled stays disabled
             // even after ControlEnabled is set to true.
-            get { return (Common.LicenseKeyStore.Status == Common.ValidationStatus.Unlicensed) ? false : this.controlEnabled; }
+            get { return (Common.LicenseKeyStore.Status == Common.LicenseStatus.Disabled) ? false : this.controlEnabled; }
             set
             {
                 // Invalidating only on a real change avoids redrawing the whole ribbon when the

@@ -80,7 +80,7 @@ namespace East.WordTalker.Core
 							var match = field.MatchPhoneticGuide();
 							if (match.Success)
 							{
-								yield return new WordChar { CharType = WordCharType.PhoneticGuide, Text = match.Groups[2].Value, Alias = match.Groups[1].Value, Start = chRange.Start, End = chRange.End };
+								yield return new WordChar { CharType = WordCharType.PhoneticGuide, Text = match.Groups[3].Value, Alias = match.Groups[2].Value, Start = chRange.Start, End = chRange.End };
 								// Each break stops at the first matching field, so at most one
 								// WordChar is made per field mark.
 								break;

@@ -1,5 +1,4 @@
 using East.WordTalker.Preferences;
-using Microsoft.Office.Interop.Word;
 using System;
 using System.ComponentModel;
 using System.Threading;
@@ -24,7 +23,7 @@ namespace East.WordTalker.Dialogs
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            AddInPreference.CurrentUser.AutoPhoneticGuide = (incrementalUpdate.IsChecked == true) ? AutoPhoneticGuide.Incremental : AutoPhoneticGuide.Normal;
+            AddInPreference.CurrentUser.AutoPhoneticGuide = (incrementalUpdate.IsChecked == true) ? AutoPhoneticGuide.Incremental : AutoPhoneticGuide.Override;
         }
 
         private void okButton_Click(object sender, RoutedEventArgs e)

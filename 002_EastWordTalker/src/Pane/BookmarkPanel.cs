@@ -95,7 +95,7 @@ namespace East.WordTalker.Pane
             // bookmark.
             Globals.ThisAddIn.StopReading();
             var window = bookmark.Range.Document.ActiveWindow;
-            window.ScrollIntoView(bookmark.Range, WdBool.False);
+            window.ScrollIntoView(bookmark.Range, false);
             bookmark.Range.Select();
         }
 

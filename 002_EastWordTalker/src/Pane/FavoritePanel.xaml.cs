@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace East.WordTalker.Pane
@@ -14,6 +15,18 @@ namespace East.WordTalker.Pane
         {
             InitializeComponent();
             DataContext = new FavoritePanelContext();
+        }
+
+        /// <summary>
+        /// ドロップされたファイルをお気に入りに追加します
+        /// </summary>
+        private void list_Drop(object sender, DragEventArgs e)
+        {
+            var command = ((FavoritePanelContext)DataContext).DropFavoritesCommand;
+            if (command.CanExecute(e))
+            {
+                command.Execute(e);
+            }
         }
     }
 }
