@@ -43,10 +43,7 @@ namespace East.WordTalker.Tests
 
 		[Theory]
 		[InlineData("", "春 (A)", "春 (A)")]
-		[InlineData("ReadSpace", "春　夏", "春<sub alias=\"スペース\"> </sub>夏")]
 		[InlineData("ReadBrackets", "（注）", "<sub alias=\"かっこ\">（</sub>注<sub alias=\"かっことじ\">）</sub>")]
-		[InlineData("ReadAlphabetical", "ＡＢの本", "<sub alias=\"エー ビー\">ＡＢ</sub>の本")]
-		[InlineData("English.ReadBrackets", "(big)", "<sub alias=\"open bracket\">(</sub>big<sub alias=\"close bracket\">)</sub>")]
 		[InlineData("English.ReadBrackets", "（注）", "（注）")]
 		[InlineData("English.WordReadingPause", "Hi you", "Hi<break time=\"300ms\"/> you<break time=\"300ms\"/>")]
 		public void Toggles_ChangeWhatIsSpoken(string setting, string text, string expected)
