@@ -523,25 +523,13 @@ namespace East.WordTalker
         });
 
         /// <summary>
-        /// 自動ルビのダイアログを表示します。WPF のない所では保存された設定でルビをふります。
+        /// 自動ルビのダイアログを表示します。
         /// </summary>
         public void AutoPhoneticGuide() => this.Try(() =>
         {
             this.StopReading();
-            try
-            {
-                this.ShowPhoneticGuideDialog();
-            }
-            catch (Exception ex) when (ex is FileNotFoundException || ex is TypeLoadException)
-            {
-                AddInTrace.TraceWarning(ex);
-                foreach (var _ in this.InsertPhoneticGuide(Preference.AutoPhoneticGuide == Preferences.AutoPhoneticGuide.Incremental))
-                {
-                }
-            }
+            this.ShowDialog(new PhoneticGuideDialog());
         });
-
-        private void ShowPhoneticGuideDialog() => this.ShowDialog(new PhoneticGuideDialog());
 
         /// <summary>
         /// 漢字を含む単語に、形態素解析（ユーザ辞書付き）の読みから送り仮名を除いたルビをふります。

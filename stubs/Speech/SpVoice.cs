@@ -16,7 +16,6 @@ namespace SpeechLib
 	[Flags]
 	public enum SpeechVoiceSpeakFlags
 	{
-		SVSFDefault = 0,
 		SVSFlagsAsync = 1,
 		SVSFPurgeBeforeSpeak = 2,
 		SVSFIsXML = 8,
@@ -57,9 +56,9 @@ namespace SpeechLib
 		public ISpeechObjectTokens GetVoices(string RequiredAttributes = "", string OptionalAttributes = "") => new Tokens();
 
 		/// <summary>
-		/// Speaks SSML text (asynchronously with SVSFlagsAsync); returns the stream number.
+		/// Speaks SSML text asynchronously; returns the stream number.
 		/// </summary>
-		public int Speak(string Text, SpeechVoiceSpeakFlags Flags = SpeechVoiceSpeakFlags.SVSFDefault)
+		public int Speak(string Text, SpeechVoiceSpeakFlags Flags)
 		{
 			if (Flags.HasFlag(SpeechVoiceSpeakFlags.SVSFPurgeBeforeSpeak))
 			{
@@ -73,16 +72,9 @@ namespace SpeechLib
 				Engine.Run(Text, name, volume, rate, () => gen != this.skipped, (position, length) => Word?.Invoke(number, position, position, length));
 				EndStream?.Invoke(number, 0);
 			};
-			if (!Flags.HasFlag(SpeechVoiceSpeakFlags.SVSFlagsAsync))
+			lock (this)
 			{
-				run();
-			}
-			else
-			{
-				lock (this)
-				{
-					this.last = this.last.ContinueWith(_ => run(), TaskScheduler.Default);
-				}
+				this.last = this.last.ContinueWith(_ => run(), TaskScheduler.Default);
 			}
 			return number;
 		}

@@ -9,7 +9,6 @@ namespace Microsoft.Office.Interop.Word
 {
 	public delegate void ApplicationEvents4_DocumentChangeEventHandler();
 	public delegate void ApplicationEvents4_DocumentOpenEventHandler(Document Doc);
-	public delegate void ApplicationEvents4_NewDocumentEventHandler(Document Doc);
 	public delegate void ApplicationEvents4_DocumentBeforeCloseEventHandler(Document Doc, ref bool Cancel);
 	public delegate void ApplicationEvents4_WindowSelectionChangeEventHandler(Selection Sel);
 
@@ -32,7 +31,6 @@ namespace Microsoft.Office.Interop.Word
 		public Options Options { get; } = new Options();
 		public event ApplicationEvents4_DocumentChangeEventHandler DocumentChange;
 		public event ApplicationEvents4_DocumentOpenEventHandler DocumentOpen;
-		public event ApplicationEvents4_NewDocumentEventHandler NewDocument;
 		public event ApplicationEvents4_DocumentBeforeCloseEventHandler DocumentBeforeClose;
 		public event ApplicationEvents4_WindowSelectionChangeEventHandler WindowSelectionChange;
 
@@ -41,7 +39,7 @@ namespace Microsoft.Office.Interop.Word
 		{
 			docs.Add(d);
 			active = d;
-			if (opened) DocumentOpen?.Invoke(d); else NewDocument?.Invoke(d);
+			if (opened) DocumentOpen?.Invoke(d);
 			DocumentChange?.Invoke();
 			return d;
 		}
@@ -56,7 +54,6 @@ namespace Microsoft.Office.Interop.Word
 		{
 			bool cancel = false;
 			DocumentBeforeClose?.Invoke(d, ref cancel);
-			if (cancel) return;
 			docs.Remove(d);
 			active = docs.LastOrDefault();
 			Out.Print($"closed {d.Name}");
@@ -108,7 +105,7 @@ namespace Microsoft.Office.Interop.Word
 			Document.Activate();
 			return w;
 		}
-		public void ScrollIntoView(Range Obj, bool Start = true) => Out.Print($"scrolled to {(Start ? Obj.Start : Obj.End)}");
+		public void ScrollIntoView(Range Obj, bool Start) => Out.Print($"scrolled to {Obj.End}");
 	}
 
 	public class View
@@ -140,7 +137,7 @@ namespace Microsoft.Office.Interop.Word
 		internal RecentFiles(List<RecentFile> list) : base(() => { lock (list) return list.ToList(); }) { this.list = list; }
 		public RecentFile Add(object Document)
 		{
-			var f = new RecentFile(list, Document is Document d ? d.FullName : (string)Document);
+			var f = new RecentFile(list, ((Document)Document).FullName);
 			lock (list)
 			{
 				list.RemoveAll(e => e.full == f.full);

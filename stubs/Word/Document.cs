@@ -38,9 +38,6 @@ namespace Microsoft.Office.Interop.Word
 			return r;
 		}
 		public Paragraphs Paragraphs => Content.Paragraphs;
-		public Sentences Sentences => Content.Sentences;
-		public Words Words => Content.Words;
-		public Characters Characters => Content.Characters;
 		public Bookmarks Bookmarks { get; }
 		public Comments Comments { get; }
 		public PageSetup PageSetup { get; } = new PageSetup();
@@ -48,7 +45,7 @@ namespace Microsoft.Office.Interop.Word
 		public Window ActiveWindow => window;
 		public void Activate() => App.Activate(this);
 		public void Close() => App.Close(this);
-		/// <summary>Takes back the last text changes (typing, phonetic guides, deleted fields).</summary>
+		/// <summary>Takes back the last text changes (typing, phonetic guides).</summary>
 		public bool Undo(int Times = 1)
 		{
 			lock (this)
@@ -86,14 +83,13 @@ namespace Microsoft.Office.Interop.Word
 				return (int)(line / PageSetup.LinesPage) + 1;
 			}
 		}
-		internal Comment AddComment(Range scope, string text, Comment ancestor)
+		internal Comment AddComment(Range scope, string text)
 		{
 			lock (this)
 			{
-				var c = new Comment(this, scope.Duplicate, text, ancestor);
+				var c = new Comment(this, scope.Duplicate, text);
 				comments.Add(c);
-				Out.Print(ancestor == null ? $"comment {c.Index} added on {scope.start}-{scope.end} {Out.Q(scope.Chs())}: {Out.Q(text)}"
-					: $"reply {c.Index} to comment {ancestor.Index} added: {Out.Q(text)}");
+				Out.Print($"comment {c.Index} added on {scope.start}-{scope.end} {Out.Q(scope.Chs())}: {Out.Q(text)}");
 				return c;
 			}
 		}
@@ -121,7 +117,7 @@ namespace Microsoft.Office.Interop.Word
 					{
 						var ch = new Ch { C = '\x15' };
 						string b = T(e, "rubyBase"), g = T(e, "rt");
-						ch.Field = new Field(this, ch, Field.Guide(g, b, WdPhoneticGuideAlignmentType.wdPhoneticGuideAlignmentOneTwoOne, 0, 0, ""), $"{b}({g})");
+						ch.Field = new Field(this, ch, Field.Guide(g, b, WdPhoneticGuideAlignmentType.wdPhoneticGuideAlignmentOneTwoOne, 0), $"{b}({g})");
 						l.Add(ch);
 					}
 				}
@@ -161,14 +157,7 @@ namespace Microsoft.Office.Interop.Word
 	{
 		readonly Document d;
 		internal Comments(Document d) : base(() => { lock (d) return d.comments.OrderBy(c => c.scope.start).ToList(); }) { this.d = d; }
-		public Comment Add(Range Range, string Text = "") => d.AddComment(Range, Text, null);
-	}
-
-	public class Replies : WordCollection<Comment>
-	{
-		readonly Comment c;
-		internal Replies(Comment c) : base(() => c.d.Comments.Where(x => x.Ancestor == c).ToList()) { this.c = c; }
-		public Comment Add(Range Range, string Text = "") => c.d.AddComment(c.scope, Text, c);
+		public Comment Add(Range Range, string Text = "") => d.AddComment(Range, Text);
 	}
 
 	public class Comment
@@ -176,12 +165,11 @@ namespace Microsoft.Office.Interop.Word
 		internal readonly Document d;
 		internal readonly Range scope;
 		readonly Story text;
-		internal Comment(Document d, Range scope, string text, Comment ancestor)
+		internal Comment(Document d, Range scope, string text)
 		{
 			this.d = d;
 			this.scope = scope;
 			this.text = new Story(d, (text ?? "").Select(c => new Ch { C = c }));
-			Ancestor = ancestor;
 			Author = Environment.UserName;
 		}
 		public string Author { get; }
@@ -189,7 +177,6 @@ namespace Microsoft.Office.Interop.Word
 		public int Index => d.Comments.ToList().IndexOf(this) + 1;
 		public Range Range => new Range(text, 0, text.Chars.Count);
 		public Range Scope => scope.Duplicate;
-		public Replies Replies => new Replies(this);
 		public void Edit() => Out.Print($"comment {Index} open for editing: {Out.Q(Range.Text)}");
 		public void Delete()
 		{
@@ -201,7 +188,6 @@ namespace Microsoft.Office.Interop.Word
 		}
 		public void DeleteRecursively()
 		{
-			foreach (var c in Replies.ToList()) c.DeleteRecursively();
 			Delete();
 		}
 	}
@@ -211,11 +197,10 @@ namespace Microsoft.Office.Interop.Word
 		readonly Document d;
 		internal Bookmarks(Document d) : base(() => { lock (d) return d.bookmarks.OrderBy(b => b.Name, StringComparer.OrdinalIgnoreCase).ToList(); }) { this.d = d; }
 		public bool Exists(string Name) { lock (d) return d.bookmarks.Exists(b => Is(b, Name)); }
-		public Bookmark Add(string Name, Range Range = null)
+		public Bookmark Add(string Name, Range Range)
 		{
 			lock (d)
 			{
-				Range = Range ?? d.window.Selection;
 				d.bookmarks.RemoveAll(b => Is(b, Name));
 				var m = new Bookmark(d, Name, Range.Duplicate);
 				d.bookmarks.Add(m);

@@ -81,13 +81,6 @@ namespace Microsoft.Office.Interop.Word
 			while (j > 0 && Tail(c[j].C)) j--;
 			return Term(c[j].C);
 		}
-		static int Kind(char c) => c >= 0x3040 && c < 0x30A0 ? 2 : c >= 0x30A0 && c < 0x3100 ? 3
-			: c >= 0x4E00 && c < 0xA000 || c == '々' ? 4 : char.IsLetterOrDigit(c) ? 1 : 0;
-		public static bool Word(List<Ch> c, int i)
-		{
-			char a = c[i - 1].C, b = c[i].C;
-			return a == '\r' || b == '\r' || !char.IsWhiteSpace(b) && (char.IsWhiteSpace(a) || Kind(a) != Kind(b) || Kind(b) == 0);
-		}
 	}
 
 	public class Range
@@ -123,8 +116,7 @@ namespace Microsoft.Office.Interop.Word
 		}
 		public void Collapse(WdCollapseDirection Direction = WdCollapseDirection.wdCollapseStart)
 		{
-			int p = Direction == WdCollapseDirection.wdCollapseStart ? start : end;
-			SetRange(p, p);
+			SetRange(start, start);
 		}
 		public int MoveEnd(WdUnits Unit = WdUnits.wdCharacter, int Count = 1)
 		{
@@ -143,7 +135,6 @@ namespace Microsoft.Office.Interop.Word
 		public RangeInformation Information => new RangeInformation(this);
 		public Paragraphs Paragraphs => new Paragraphs(() => Parts(Story.Para).Select(r => new Paragraph(r)).ToList());
 		public Sentences Sentences => new Sentences(() => Parts(Story.Sentence));
-		public Words Words => new Words(() => Parts(Story.Word));
 		public Characters Characters => new Characters(() => { lock (D) return Enumerable.Range(start, end - start).Select(i => new Range(story, i, i + 1)).ToList(); });
 		public Fields Fields => new Fields(() => Chs().Where(c => c.Field != null).Select(c => c.Field).ToList());
 		public InlineShapes InlineShapes => new InlineShapes(() => Chs().Where(c => c.Shape != null).Select(c => c.Shape).ToList());
@@ -156,7 +147,7 @@ namespace Microsoft.Office.Interop.Word
 			{
 				string b = this.Text;
 				var ch = (start < story.Chars.Count ? story.Chars[start] : new Ch()).Copy('\x15');
-				ch.Field = new Field(D, ch, Field.Guide(Text, b, Alignment, Raise, FontSize, FontName), $"{b}({Text})");
+				ch.Field = new Field(D, ch, Field.Guide(Text, b, Alignment, Raise), $"{b}({Text})");
 				D.Edit(story, start, end, new[] { ch }, $"phonetic guide {start}: {Out.Q(b)} ({Text})");
 			}
 		}
@@ -226,8 +217,7 @@ namespace Microsoft.Office.Interop.Word
 	{
 		readonly Range r;
 		internal RangeInformation(Range r) { this.r = r; }
-		public object this[WdInformation Type] => Type == WdInformation.wdActiveEndPageNumber ? r.D.PageOf(r.end)
-			: throw new NotSupportedException(Type.ToString());
+		public object this[WdInformation Type] => r.D.PageOf(r.end);
 	}
 
 	public class WordCollection<T> : IEnumerable<T>
@@ -237,12 +227,10 @@ namespace Microsoft.Office.Interop.Word
 		public int Count => items().Count;
 		public T First => items().FirstOrDefault();
 		public T Last => items().LastOrDefault();
-		public T this[int Index] => items()[Index - 1];
 		public IEnumerator<T> GetEnumerator() => items().GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 	public class Sentences : WordCollection<Range> { internal Sentences(Func<IList<Range>> f) : base(f) { } }
-	public class Words : WordCollection<Range> { internal Words(Func<IList<Range>> f) : base(f) { } }
 	public class Characters : WordCollection<Range> { internal Characters(Func<IList<Range>> f) : base(f) { } }
 	public class Paragraphs : WordCollection<Paragraph> { internal Paragraphs(Func<IList<Paragraph>> f) : base(f) { } }
 	public class Fields : WordCollection<Field> { internal Fields(Func<IList<Field>> f) : base(f) { } }
@@ -268,7 +256,6 @@ namespace Microsoft.Office.Interop.Word
 		readonly Document doc;
 		readonly Ch ch;
 		readonly Story code;
-		bool showCodes;
 		internal readonly string Shown;
 		internal Field(Document doc, Ch ch, string code, string shown)
 		{
@@ -276,27 +263,13 @@ namespace Microsoft.Office.Interop.Word
 			this.doc = doc;
 			this.ch = ch;
 			this.code = new Story(doc, code.Select(c => new Ch { C = c }));
-			Type = code.StartsWith("EQ ") ? WdFieldType.wdFieldFormula : WdFieldType.wdFieldEmpty;
+			Type = WdFieldType.wdFieldFormula;
 		}
-		internal static string Guide(string ruby, string text, WdPhoneticGuideAlignmentType a, int raise, int size, string font) =>
-			$"EQ \\* jc{(int)a}{(font == "" ? "" : $" \\* \"Font:{font}\"")} \\* hps{(size > 0 ? size : 5) * 2} \\o\\ad(\\s\\up {raise}({ruby}),{text})";
+		internal static string Guide(string ruby, string text, WdPhoneticGuideAlignmentType a, int raise) =>
+			$"EQ \\* jc{(int)a} \\* hps10 \\o\\ad(\\s\\up {raise}({ruby}),{text})";
 		int Pos => doc.story.Chars.IndexOf(ch);
 		public WdFieldType Type { get; }
 		public Range Code => new Range(code, 0, code.Chars.Count);
 		public Range Result { get { lock (doc) return new Range(doc.story, Pos, Pos); } }
-		public bool ShowCodes
-		{
-			get => showCodes;
-			set
-			{
-				if (showCodes == value) return;
-				showCodes = value;
-				Out.Print($"field {Pos} shows its {(value ? "code" : "result")}: {Out.Q(Code.Text)}");
-			}
-		}
-		public void Delete()
-		{
-			lock (doc) doc.Edit(doc.story, Pos, Pos + 1, new Ch[0], $"field deleted at {Pos}: {Shown}");
-		}
 	}
 }

@@ -12,16 +12,11 @@ namespace Microsoft.Office.Core
 {
 	public interface IRibbonExtensibility { string GetCustomUI(string RibbonID); }
 	public interface IRibbonUI { void Invalidate(); void InvalidateControl(string ControlID); }
-	public interface IRibbonControl { string Id { get; } object Context { get; } string Tag { get; } }
+	public interface IRibbonControl { }
 
 	public class RibbonHost : IRibbonUI
 	{
-		class Control : IRibbonControl
-		{
-			public string Id { get; set; }
-			public object Context => null;
-			public string Tag { get; set; }
-		}
+		class Control : IRibbonControl { }
 
 		readonly IRibbonExtensibility addIn;
 		readonly Dictionary<string, string> shown = new Dictionary<string, string>();
@@ -32,14 +27,13 @@ namespace Microsoft.Office.Core
 		public void Load()
 		{
 			var ui = XDocument.Parse(addIn.GetCustomUI("Microsoft.Word.Document"));
-			controls = ui.Descendants().Where(e => Id(e) != null && e.Name.LocalName != "item").ToList();
+			controls = ui.Descendants().Where(e => Id(e) != null).ToList();
 			Console.WriteLine($"[ribbon] loaded {controls.Count} controls");
-			var onLoad = A(ui.Root, "onLoad");
-			if (onLoad != null) Call(onLoad, this);
+			Call(A(ui.Root, "onLoad"), this);
 			foreach (var e in controls) shown[Id(e)] = State(e);
 		}
 
-		/// <summary>Clicks a control: a button; a toggleButton or checkBox with argument "true"/"false"; a dropDown or
+		/// <summary>Clicks a control: a button; a toggleButton with argument "true"/"false"; a dropDown or
 		/// gallery with argument the item's index. False when it is unknown, disabled, hidden or has no such item.</summary>
 		public bool Execute(string controlId, string argument = null)
 		{
@@ -52,18 +46,16 @@ namespace Microsoft.Office.Core
 			switch (e.Name.LocalName)
 			{
 				case "toggleButton":
-				case "checkBox":
 					var pressed = bool.Parse(argument);
 					Console.WriteLine($"[ribbon] {controlId} pressed={pressed}");
 					Call(action, c, pressed);
 					break;
 				case "dropDown":
 				case "gallery":
-					int i = int.Parse(argument), n = A(e, "getItemCount") is string gc ? Call(gc, c) as int? ?? 0 : Items(e).Count;
+					int i = int.Parse(argument), n = Call(A(e, "getItemCount"), c) as int? ?? 0;
 					if (i < 0 || i >= n) return Fail($"{controlId} has no item {i}");
-					var item = A(e, "getItemID") is string gi ? Call(gi, c, i) as string : A(Items(e).ElementAtOrDefault(i), "id");
 					Console.WriteLine($"[ribbon] {controlId} selected {i}" + (Label(e, i) is string t ? $" ({t})" : ""));
-					Call(action, c, item ?? "", i);
+					Call(action, c, "", i);
 					break;
 				default:
 					Console.WriteLine($"[ribbon] {controlId} clicked");
@@ -94,18 +86,17 @@ namespace Microsoft.Office.Core
 		}
 
 		static string A(XElement e, string name) => e?.Attribute(name)?.Value;
-		static string Id(XElement e) => A(e, "id") ?? A(e, "idMso") ?? A(e, "idQ");
-		static List<XElement> Items(XElement e) => e.Elements().Where(i => i.Name.LocalName == "item").ToList();
+		static string Id(XElement e) => A(e, "id");
 		static bool Fail(string s) { Console.WriteLine("[ribbon] " + s); return false; }
-		IRibbonControl Ctl(XElement e) => new Control { Id = Id(e), Tag = A(e, "tag") };
+		IRibbonControl Ctl(XElement e) => new Control();
 
-		string Label(XElement e, int i) => A(e, "getItemLabel") is string gl ? Call(gl, Ctl(e), i) as string : A(Items(e).ElementAtOrDefault(i), "label");
+		string Label(XElement e, int i) => A(e, "getItemLabel") is string gl ? Call(gl, Ctl(e), i) as string : null;
 
-		/// <summary>"disabled" or "hidden" when the element's getEnabled/enabled or getVisible/visible say so.</summary>
+		/// <summary>"disabled" or "hidden" when the element's getEnabled or getVisible say so.</summary>
 		string Off(XElement e)
 		{
-			bool No(string get, string value) => A(e, get) is string g ? Call(g, Ctl(e)) as bool? == false : A(e, value) == "false";
-			return No("getEnabled", "enabled") ? "disabled" : No("getVisible", "visible") ? "hidden" : null;
+			bool No(string get) => A(e, get) is string g && Call(g, Ctl(e)) as bool? == false;
+			return No("getEnabled") ? "disabled" : No("getVisible") ? "hidden" : null;
 		}
 
 		string State(XElement e)

@@ -8,11 +8,9 @@ namespace Microsoft.Office.Tools
 	public class CustomTaskPane
 	{
 		bool visible;
-		internal CustomTaskPane(UserControl control, string title, object window) { Control = control; Title = title; Window = window; }
+		internal CustomTaskPane(UserControl control, string title) { Control = control; Title = title; }
 		public UserControl Control { get; }
 		public string Title { get; }
-		public object Window { get; }
-		public int Width { get; set; }
 		public bool Visible
 		{
 			get => visible;
@@ -24,7 +22,7 @@ namespace Microsoft.Office.Tools
 	{
 		public CustomTaskPane Add(UserControl control, string title, object window = null)
 		{
-			var p = new CustomTaskPane(control, title, window);
+			var p = new CustomTaskPane(control, title);
 			base.Add(p);
 			return p;
 		}

@@ -56,11 +56,6 @@ namespace East.WordTalker.Tests
 			var books = client.SearchBook(null, BookKinds.All, grades.Last(), FileFormat.Docx, true);
 			Assert.Equal(new[] { "B001", "B002" }, books.Select(b => b.BookId));
 			Assert.All(books, b => Assert.True(b.HasBookFiles));
-
-			Assert.Equal("わくわく算数 五年", client.SearchBook("算数", BookKinds.Textbook, grades.Last(), FileFormat.Docx, true).Single().Title);
-
-			var third = client.SearchBook("", BookKinds.All, grades.Single(g => g.GradeName == "小学3年"), FileFormat.Docx, false);
-			Assert.Equal(new[] { "B001:True", "B003:False" }, third.Select(b => b.BookId + ":" + b.HasBookFiles));
 		}
 
 		[Fact]

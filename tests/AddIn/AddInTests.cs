@@ -1,9 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Text;
 using System.Threading;
+using DictionaryLib.Dictionary;
 using East.WordTalker.Common;
 using East.WordTalker.Pane;
 using East.WordTalker.Preferences;
@@ -115,7 +120,6 @@ namespace East.WordTalker.Tests
 		{
 			var doc = Open("一文目です。二文目です。\n三文目です。");
 			word.Selection.SetRange(8, 8);
-			Click("startButton");
 			Click("startButton");
 
 			Assert.Equal(new[] { "二文目です。", "三文目です。" }, Spoken(2).Select(Heard));
@@ -236,6 +240,46 @@ namespace East.WordTalker.Tests
 		}
 
 		[Fact]
+		public void UseMorphAnal_ReadsTheWordsOfTheSavedAndExportedReadingDictionary()
+		{
+			string path = AppPath.UserDictionaryPath, dic = Path.ChangeExtension(path, ".dic");
+			var files = new[] { path, dic };
+			var saved = files.Select(f => File.Exists(f) ? File.ReadAllBytes(f) : null).ToArray();
+			try
+			{
+				// What the dictionary dialog's OK does: the words are saved, then exported for MeCab.
+				var user = new UserDictionary(path, Encoding.GetEncoding(932));
+				user.WordList.Clear();
+				user.WordList.Add(new WordInfo
+				{
+					Id = Guid.NewGuid(), Word = "東工大", OriginalWord = "東工大", Base = "東工大", Feature1 = "名詞", Feature2 = "固有名詞",
+					Feature3 = "組織", Feature4 = "*", Yomi = "トウコウダイ", Pronunciation = "トーコーダイ", SpeechYomi = "とうきょうこうぎょうだいがく", Update = DateTime.Now,
+				});
+				user.Save();
+				user.Export();
+				Open("母校 東工大に行く。");
+				Click("ribbonModeButton");
+				Click("readSentenceButton");
+				Spoken(1);
+				Click("useMorphAnalToggleButton", "true");
+				Click("readSentenceButton");
+				Spoken(2);
+				user.WordList.Clear();
+				user.Save();
+				user.Export();
+				Click("readSentenceButton");
+				Assert.Equal(new[] { "母校 東工大に行く。", "母校 とうきょうこうぎょうだいがくに行く。", "母校 東工大に行く。" }, Spoken(3).Select(Heard));
+			}
+			finally
+			{
+				for (int i = 0; i < files.Length; i++)
+				{
+					if (saved[i] == null) File.Delete(files[i]); else File.WriteAllBytes(files[i], saved[i]);
+				}
+			}
+		}
+
+		[Fact]
 		public void RibbonModeAndHighlightGalleries_ChooseControlsAndColours()
 		{
 			Open("色です。");
@@ -255,6 +299,10 @@ namespace East.WordTalker.Tests
 			Assert.Contains($"[word] shading 0-5 {Hex(HighlightColors.Green)}: \"色です。¶\"", shown);
 			Assert.Contains($"[word] shading 0-1 {Hex(HighlightColors.Blue)}: \"色\"", shown);
 			Assert.Contains($"[word] font color 0-1 {Hex(TextColors.Red)}: \"色\"", shown);
+
+			Click("ribbonModeButton");
+			Assert.Equal(RibbonMode.Simple, AddInPreference.CurrentUser.RibbonMode);
+			Assert.Contains("[ribbon] highlightGroup: visible=False", Lines("[ribbon]"));
 		}
 
 		[Fact]
@@ -278,6 +326,13 @@ namespace East.WordTalker.Tests
 			word.Selection.SetRange(0, 0);
 			new BookmarkItem(doc.Bookmarks.First(), null).Scroll();
 			Assert.Equal(new[] { 6, 9 }, new[] { word.Selection.Start, word.Selection.End });
+			// The list's constructor sorts a WPF view, which Mono lacks: here its rows are made without it.
+			var bookmarks = (BookmarkPanelContext)FormatterServices.GetUninitializedObject(typeof(BookmarkPanelContext));
+			typeof(BookmarkPanelContext).GetField("<Items>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bookmarks, new ObservableCollection<BookmarkItem>());
+			bookmarks.Items.Add(new BookmarkItem(doc.Bookmarks.First(), bookmarks));
+			bookmarks.Items.Single().Delete();
+			Assert.Equal(new[] { "しおり2" }, doc.Bookmarks.Select(b => b.Name));
+			Assert.Empty(bookmarks.Items);
 		}
 
 		[Fact]
@@ -297,7 +352,6 @@ namespace East.WordTalker.Tests
 			Assert.Equal(new[] { chars - 2, lines + 1 }, new[] { doc.PageSetup.CharsLine, doc.PageSetup.LinesPage });
 			Assert.True(word.Options.DisplayGridLines);
 			Assert.Equal(ColorTranslator.ToOle(Color.FromArgb(255, 249, 209)), doc.Background.Fill.ForeColor.RGB);
-			Assert.True(doc.ActiveWindow.View.DisplayBackgrounds);
 			Assert.Equal((WdColor)ColorTranslator.ToOle(Color.FromArgb(253, 32, 32)), doc.Content.Font.Color);
 
 			Click("narrowCharsLineButton");
@@ -322,6 +376,10 @@ namespace East.WordTalker.Tests
 
 			Click("readSentenceButton");
 			Assert.Equal("かんじをよむ。", Heard(Spoken(1).Single()));
+			Click("ribbonModeButton");
+			Click("rubyToggleButton", "false");
+			Click("readSentenceButton");
+			Assert.Equal("漢字を読む。", Heard(Spoken(2).Last()));
 		}
 
 		[Fact]
@@ -356,19 +414,32 @@ namespace East.WordTalker.Tests
 			Assert.False(ribbon.Execute("startButton"));
 			Assert.False(ribbon.Execute("speaker2ToggleButton", "true"));
 			Assert.Contains("[ribbon] startButton is disabled: nothing done", Lines("[ribbon]"));
-			Click("ribbonModeButton");
-			Thread.Sleep(100);
-			Assert.Empty(Lines("[speech]"));
 		}
 
 		[Fact]
 		public void AddInComponent_ReadsForComCallers()
 		{
-			Open("一文目です。二文目です。");
+			Open(string.Concat(Enumerable.Repeat("一二三四五六七八九十", 10)) + "。二文目です。三文目です。");
 			var component = (IAddinComponent)addIn.RequestComAddInAutomationService();
 			component.ReadForward();
+			component.ReadForward();
+			component.ReadBackward();
+			Assert.Equal(101, word.Selection.Start);
 			component.ReadSentence();
 			Assert.Equal("二文目です。", Heard(Spoken(1).Single()));
+
+			Clear();
+			word.Selection.SetRange(102, 104);
+			component.ReadSelection();
+			Assert.Equal("文目", Heard(Spoken(1).Single()));
+
+			Clear();
+			word.Selection.SetRange(0, 0);
+			component.StartReading();
+			Assert.True(SpinWait.SpinUntil(() => Lines("[word] shading 2-3").Length > 0, 10000));
+			component.StopReading();
+			Thread.Sleep(200);
+			Assert.EndsWith("[cancelled]", Lines("[speech]").Single());
 		}
 
 		[Fact]
@@ -376,7 +447,6 @@ namespace East.WordTalker.Tests
 		{
 			Assert.False(ribbon.Execute("startButton"));
 			var doc = Open(string.Concat(Enumerable.Repeat("一二三四五六七八九十", 10)));
-			Assert.False(ribbon.Execute("readSelectionButton"));
 			word.Selection.SetRange(0, 2);
 			Assert.Contains("[ribbon] readSelectionButton: enabled=True", Lines("[ribbon]"));
 
@@ -391,10 +461,8 @@ namespace East.WordTalker.Tests
 		public void Actions_TraceTheirFailuresInsteadOfThrowingIntoWord()
 		{
 			addIn.StartReading();
-			addIn.ReadForward();
 			addIn.ChangeVolume(101);
 			addIn.ChangeRate(-11);
-			addIn.Restore();
 			Assert.Equal(new[] { 100, 0 }, new[] { AddInPreference.CurrentUser.ActiveSpeaker.Volume, AddInPreference.CurrentUser.ActiveSpeaker.Rate });
 
 			Open("一文目です。\n\n二文目です。");

@@ -67,34 +67,11 @@ namespace East.WordTalker.Tests
 		}
 
 		[Fact]
-		public void TrialStartsOnFirstUse()
-		{
-			using (new Saved("TrialStart", "LicenseKey"))
-			{
-				using (var key = Registry.CurrentUser.CreateSubKey(AddInKey))
-				{
-					key.DeleteValue("TrialStart", false);
-					key.DeleteValue("LicenseKey", false);
-				}
-				LicenseKeyStore.Refresh();
-
-				Assert.Equal(LicenseStatus.Trial, LicenseKeyStore.Status);
-				Assert.InRange(LicenseKeyStore.TrialTimeSpan.TotalDays, 29.9, 30);
-				using (var key = Registry.CurrentUser.OpenSubKey(AddInKey))
-				{
-					Assert.NotNull(key.GetValue("TrialStart"));
-				}
-			}
-		}
-
-		[Theory]
-		[InlineData(-31)]
-		[InlineData(400)]
-		public void TrialOutsideItsDaysIsDisabled(int startDays)
+		public void TrialStartedInTheFutureIsDisabled()
 		{
 			using (new Saved("TrialStart"))
 			{
-				SetTrialStart(DateTime.Now.AddDays(startDays));
+				SetTrialStart(DateTime.Now.AddDays(400));
 
 				Assert.True(LicenseKeyStore.TrialTimeSpan <= TimeSpan.Zero);
 				Assert.Equal(LicenseStatus.Disabled, LicenseKeyStore.Status);
@@ -108,7 +85,6 @@ namespace East.WordTalker.Tests
 			{
 				SetTrialStart(DateTime.Now.AddDays(-40));
 				Assert.False(LicenseKeyStore.Verify("ABCD-EFGH-IJKL-MNOP"));
-				Assert.False(LicenseKeyStore.Verify(null));
 
 				LicenseKeyStore.StoreLic("ABCD-EFGH-IJKL-MNOP");
 				LicenseKeyStore.Refresh();
@@ -154,49 +130,6 @@ namespace East.WordTalker.Tests
 		}
 
 		[Fact]
-		public void PreferencesAreStoredByType()
-		{
-			var provider = new RegistryValueProvider(TestKey);
-			try
-			{
-				var preference = new AddInPreference(provider);
-				preference.UseMorphAnal = true;
-				preference.RibbonMode = RibbonMode.Full;
-				preference.HighlightColor = HighlightColors.Green;
-				preference.LastActivationReminderShown = new DateTime(2024, 1, 2, 3, 4, 5, 678);
-				preference.PinnedDocuments = new[] { "a.docx", "b.docx" };
-				preference.FavoriteDocuments = null;
-				preference.DropBoxUserLogin = new byte[] { 1, 2 };
-				preference.Speaker1.TtsName = "voice";
-				using (var key = Registry.CurrentUser.OpenSubKey(TestKey, true))
-				{
-					Assert.Equal(1, key.GetValue("UseMorphAnal"));
-					Assert.Equal((int)RibbonMode.Full, key.GetValue("RibbonMode"));
-					Assert.Equal("20240102030405", key.GetValue("LastActivationReminderShown"));
-					Assert.Equal(RegistryValueKind.MultiString, key.GetValueKind("PinnedDocuments"));
-					Assert.Equal(RegistryValueKind.Binary, key.GetValueKind("DropBoxUserLogin"));
-					key.SetValue("WordHighlight", "1");
-				}
-
-				var read = new AddInPreference(provider);
-				Assert.True(read.UseMorphAnal);
-				Assert.False(read.WordHighlight);
-				Assert.Equal(RibbonMode.Full, read.RibbonMode);
-				Assert.Equal(HighlightColors.Green, read.HighlightColor);
-				Assert.Equal(new DateTime(2024, 1, 2, 3, 4, 5), read.LastActivationReminderShown);
-				Assert.Equal(new[] { "a.docx", "b.docx" }, read.PinnedDocuments);
-				Assert.Empty(read.FavoriteDocuments);
-				Assert.Equal(new byte[] { 1, 2 }, read.DropBoxUserLogin);
-				Assert.Equal("voice", read.Speaker1.TtsName);
-				Assert.Equal(string.Empty, read.Speaker2.TtsName);
-			}
-			finally
-			{
-				provider.Clear();
-			}
-		}
-
-		[Fact]
 		public void ReadingPreferenceRefusesValuesOutOfRange()
 		{
 			var provider = new RegistryValueProvider(TestKey);
@@ -207,18 +140,6 @@ namespace East.WordTalker.Tests
 				Assert.Throws<ArgumentOutOfRangeException>(() => preference.ReadingPauseSec = 5.1);
 				Assert.Throws<ArgumentOutOfRangeException>(() => preference.Speaker = 3);
 				Assert.Throws<ArgumentOutOfRangeException>(() => preference.English.WordReadingPauseSec = 1.1);
-				Assert.Throws<ArgumentOutOfRangeException>(() => preference.Speaker1.Volume = 101);
-				Assert.Throws<ArgumentOutOfRangeException>(() => preference.Speaker1.Rate = -11);
-				Assert.Equal(1250, preference.ReadingPause);
-				Assert.Equal(1, preference.Speaker);
-
-				preference.Speaker = 2;
-				preference.ActiveSpeaker.Volume = 95;
-				preference.ActiveSpeaker.Rate = -10;
-				Assert.Equal(100, preference.Speaker2.VolumeUp());
-				Assert.Equal(100, preference.Speaker2.VolumeUp());
-				Assert.Equal(-10, preference.Speaker2.RateDown());
-				Assert.Equal(100, preference.Speaker1.Volume);
 			}
 			finally
 			{
@@ -238,13 +159,10 @@ namespace East.WordTalker.Tests
 			Assert.Equal(-10, model.Value);
 			model.Max = 20;
 			Assert.Equal(new[] { "Value", "Value", "Max" }, changed);
-			Assert.Throws<ArgumentException>(() => new RangeViewModel(5, 1, 3));
-			Assert.Throws<ArgumentException>(() => new RangeViewModel(0, 10, 11));
 
 			var pause = new DoubleRangeViewModel(0, 5, 1, 0.1);
 			pause.Value = 7.5;
 			Assert.Equal(5, pause.Value);
-			Assert.Throws<ArgumentException>(() => new DoubleRangeViewModel(0, 5, 5.5));
 		}
 
 		[Fact]

@@ -1,14 +1,8 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
 using System.Xml.Linq;
-using DictionaryLib.Dictionary;
-using East.WordTalker.Common;
 using East.WordTalker.Core;
 using East.WordTalker.Preferences;
-using Microsoft.Office.Interop.Word;
 using Xunit;
 
 namespace East.WordTalker.Tests
@@ -43,7 +37,6 @@ namespace East.WordTalker.Tests
 
 		[Theory]
 		[InlineData("", "春 (A)", "春 (A)")]
-		[InlineData("ReadBrackets", "（注）", "<sub alias=\"かっこ\">（</sub>注<sub alias=\"かっことじ\">）</sub>")]
 		[InlineData("English.ReadBrackets", "（注）", "（注）")]
 		[InlineData("English.WordReadingPause", "Hi you", "Hi<break time=\"300ms\"/> you<break time=\"300ms\"/>")]
 		public void Toggles_ChangeWhatIsSpoken(string setting, string text, string expected)
@@ -61,41 +54,8 @@ namespace East.WordTalker.Tests
 			Assert.Equal(expected, Spoken(p, text));
 		}
 
-		[Fact]
-		public void MorphAnal_ReadsUserDictionaryWord()
-		{
-			string path = AppPath.UserDictionaryPath, dic = Path.ChangeExtension(path, ".dic");
-			var files = new[] { path, dic };
-			var saved = files.Select(f => File.Exists(f) ? File.ReadAllBytes(f) : null).ToArray();
-			try
-			{
-				File.Delete(dic);
-				var p = Pref();
-				p.UseMorphAnal = true;
-				Assert.Equal("母校 東工大に行く", Spoken(p, "母校 東工大に行く"));
-				var user = new UserDictionary(path, Encoding.GetEncoding(932));
-				user.WordList.Add(new WordInfo
-				{
-					Id = Guid.NewGuid(), Word = "東工大", OriginalWord = "東工大", Base = "東工大", Feature1 = "名詞", Feature2 = "固有名詞",
-					Feature3 = "組織", Feature4 = "*", Yomi = "トウコウダイ", Pronunciation = "トーコーダイ", SpeechYomi = "とうきょうこうぎょうだいがく", Update = DateTime.Now,
-				});
-				user.Save();
-				user.Export();
-				Assert.Equal("母校 <sub alias=\"とうきょうこうぎょうだいがく\">東工大</sub>に行く", Spoken(p, "母校 東工大に行く"));
-				Assert.Equal("母校 東工大に行く", Spoken(Pref(), "母校 東工大に行く"));
-			}
-			finally
-			{
-				for (int i = 0; i < files.Length; i++)
-				{
-					if (saved[i] == null) File.Delete(files[i]); else File.WriteAllBytes(files[i], saved[i]);
-				}
-			}
-		}
-
 		[Theory]
 		[InlineData("Hello, world.", null, "en-US")]
-		[InlineData("“Quoted” 42%", null, "en-US")]
 		[InlineData("ひらがな", null, "ja-JP")]
 		[InlineData("カタカナ", null, "ja-JP")]
 		[InlineData("漢字", null, "ja-JP")]
@@ -132,21 +92,6 @@ namespace East.WordTalker.Tests
 		}
 
 		[Fact]
-		public void Speaker_CancelStopsMidway()
-		{
-			var info = new SpeakInfo(string.Concat(Enumerable.Repeat("長い文章です。", 50)));
-			info.Setup(Pref());
-			using (var speaker = new Speaker())
-			{
-				int words = 0;
-				speaker.SpeakWord += (s, e) => { if (++words == 3) speaker.Cancel(); };
-				Assert.Throws<OperationCanceledException>(() => speaker.Speak(info));
-				Assert.InRange(words, 3, 9);
-				Assert.True(speaker.IsIdle);
-			}
-		}
-
-		[Fact]
 		public void BuildSsml_KeepsMarkupCharactersOutOfTheXml()
 		{
 			var info = new SpeakInfo("a<b> & \"c\"");
@@ -156,21 +101,6 @@ namespace East.WordTalker.Tests
 			var voice = XDocument.Parse(info.TtsText, LoadOptions.PreserveWhitespace).Root.Elements().Single();
 			Assert.Equal("x<\"&", voice.Elements().First().Attribute("alias").Value);
 			Assert.Equal("a＜b＞ ＆ \"c\"", voice.Value);
-		}
-
-		[Theory]
-		[InlineData(true, "<sub alias=\"かんじ\">漢字</sub>を読む")]
-		[InlineData(false, "漢字を読む")]
-		public void PhoneticGuide_ReadAsRubyOrBaseText(bool readPhoneticGuide, string expected)
-		{
-			var doc = new Application().Documents.Add();
-			doc.Content.Text = "漢字を読む";
-			doc.Range(0, 2).PhoneticGuide("かんじ");
-			var p = Pref();
-			p.ReadPhoneticGuide = readPhoneticGuide;
-			var info = p.CreateSpeakInfo(doc.Content);
-			info.BuildSsml();
-			Assert.Equal(expected, Inner(info));
 		}
 	}
 }

@@ -28,6 +28,7 @@ namespace East.WordTalker.Tests
 			// The stand-in's sign-in redirects at once; LoginWindow takes the token from that callback.
 			var callback = client.GetLoginUri("state1");
 			Assert.True(client.IsOAuthCallback(callback));
+			Assert.False(client.IsOAuthCallback(new Uri("http://localhost/other#access_token=x")));
 			client.UserLogin = new DropBoxLoginSession(callback.Fragment.Split('#', '&').Single(p => p.StartsWith("access_token=")).Substring(13));
 
 			Assert.True(client.ValidateSession());
@@ -38,15 +39,6 @@ namespace East.WordTalker.Tests
 			var story = client.GetMetaData(books.PathLower).Entries.Single(e => !e.IsFolder);
 			Assert.Equal("/books/story.docx", story.PathLower);
 			Assert.Equal("story", Encoding.UTF8.GetString(client.GetFile(story.PathLower)));
-		}
-
-		[Fact]
-		public void RefusesAMissingToken()
-		{
-			var client = new DropBoxClient { UserLogin = new DropBoxLoginSession() };
-			Assert.ThrowsAny<Exception>(() => client.ValidateSession());
-			Assert.ThrowsAny<Exception>(() => client.AccountInfo());
-			Assert.False(client.IsOAuthCallback(new Uri("http://localhost/other#access_token=x")));
 		}
 	}
 }

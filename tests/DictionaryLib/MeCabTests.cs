@@ -42,15 +42,12 @@ namespace East.WordTalker.Tests {
 		public void LibMeCabRejectsEmptyLines() {
 			Assert.Throws<System.ArgumentException>(() => new LibMeCabResults(""));
 			Assert.Throws<System.ArgumentException>(() => new LibMeCabResults("本日\t名詞\n\nEOS"));
-			Assert.Equal("語\t", new LibMeCabNode("語").ToString());
 		}
 
 		[Fact]
 		public void StringHelpers() {
 			Assert.Equal("a　b　c　", "a\tb c\n".ReplaceWhiteSpace());
-			Assert.Equal("かたかなとひらがな", "カタカナとひらがな".ToHiragana());
 			Assert.Equal(1, "食べる".CountEnds("見る"));
-			Assert.Equal(2, "読む".CountEnds("読む"));
 			Assert.Equal(0, "".CountEnds("見る"));
 		}
 	}

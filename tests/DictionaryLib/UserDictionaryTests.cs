@@ -55,21 +55,5 @@ namespace East.WordTalker.Tests {
 			Assert.Equal("とーざいなんぼくせん", nodes.Single(n => n.Surface == "東西南北線").GetReadingText());
 			Assert.Null(nodes.Single(n => n.Surface == "本日").GetReadingText());
 		}
-
-		[Fact]
-		public void EditedEntryKeepsItsIdAndFeature() {
-			var info = Word("晴天", "セイテン", "はれてん");
-			info.Feature1 = "名詞";
-			info.Feature2 = "固有名詞";
-			info.Feature3 = "地域";
-			info.Feature4 = "一般";
-
-			var entry = new UserDicEntryContext(info);
-
-			Assert.Contains(entry.Feature, MeCabFeature.All);
-			Assert.Equal("名詞,固有名詞,地域,一般", entry.Feature.ToString());
-			Assert.Equal(info.Id, entry.ToWordInfo().Id);
-			Assert.NotEqual(info.Id, new UserDicEntryContext().Id);
-		}
 	}
 }

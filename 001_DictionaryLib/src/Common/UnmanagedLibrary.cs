@@ -6,7 +6,7 @@ namespace DictionaryLib.Common {
 	/// <summary>
 	/// アンマネージDLLを読み込んで関数を取り出す
 	/// </summary>
-	public class UnmanagedLibrary : IDisposable {
+	public class UnmanagedLibrary {
 		IntPtr module;
 
 		/// <summary>
@@ -36,21 +36,9 @@ namespace DictionaryLib.Common {
 			return (TDelegate)(object)Marshal.GetDelegateForFunctionPointer(proc, typeof(TDelegate));
 		}
 
-		/// <summary>
-		/// DLLを解放します
-		/// </summary>
-		public void Dispose() {
-			if (this.module != IntPtr.Zero) {
-				FreeLibrary(this.module);
-				this.module = IntPtr.Zero;
-			}
-		}
-
 		[DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
 		static extern IntPtr LoadLibrary(string path);
 		[DllImport("kernel32.dll", CharSet = CharSet.Ansi, SetLastError = true)]
 		static extern IntPtr GetProcAddress(IntPtr module, string name);
-		[DllImport("kernel32.dll", SetLastError = true)]
-		static extern bool FreeLibrary(IntPtr module);
 	}
 }

@@ -61,6 +61,11 @@ namespace DictionaryLib.Dictionary {
 		/// MeCabのユーザー辞書(.dic)を作ります。発音用の読み(SpeechYomi)は10番目の素性になります
 		/// </summary>
 		public void Export() {
+			if (this.WordList.Count == 0) {
+				// mecab-dict-index fails on an empty source; without words there is no user dictionary.
+				File.Delete(Path.ChangeExtension(this.path, ".dic"));
+				return;
+			}
 			var source = Path.ChangeExtension(this.path, ".mecab.csv");
 			// GetBytes writes no byte order mark, which mecab-dict-index would take as part of the first word.
 			File.WriteAllBytes(source, this.encoding.GetBytes(string.Concat(this.WordList.Select(w => ToCsv(

@@ -1,4 +1,3 @@
-using System.Configuration;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -12,7 +11,6 @@ namespace East.WordTalker.Core
 		/// <summary>
 		/// 設定 (wordtalker セクション) の lang="ja" の文字に一致する正規表現を取得します。
 		/// </summary>
-		public static Regex Japanese { get; } = new Regex(WordTalkerConfigration.GetConfigration()?.Detectors.Elements.FirstOrDefault(e => e.Language == "ja")?.RegexPattern
-			?? throw new ConfigurationErrorsException("wordtalker: no detector lang=\"ja\""));
+		public static Regex Japanese { get; } = new Regex(WordTalkerConfigration.GetConfigration()?.Detectors.Elements.FirstOrDefault(e => e.Language == "ja")?.RegexPattern);
 	}
 }

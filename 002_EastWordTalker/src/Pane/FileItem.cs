@@ -77,9 +77,7 @@ namespace East.WordTalker.Pane
                 // Only a file that exists on disk can be marked as a favourite.
                 if (File.Exists(this.Path))
                 {
-                    // Removing first keeps a single entry and moves it to the end of Favorites.
-                    UserSettings.Default.Favorites.Remove(this.Path);
-                    UserSettings.Default.Favorites.Add(this.Path);
+                    UserSettings.Default.AddFavorite(this.Path);
                 }
                 else
                 {
