@@ -543,7 +543,7 @@ namespace East.WordTalker
             {
                 RemovePhoneticGuides(document);
             }
-            var mecab = File.Exists(Path.ChangeExtension(AppPath.UserDictionaryPath, ".dic")) ? new MeCab(AppPath.UserDictionaryPath) : new MeCab();
+            var mecab = UseMorphAnalSpeakHelper.CreateMeCab();
             var paragraphs = document.Paragraphs.Cast<Word.Paragraph>().Select(p => Tuple.Create(p.Range.Start, p.Range.End)).ToList();
             int shift = 0;
             foreach (var paragraph in paragraphs)

@@ -18,13 +18,19 @@ namespace East.WordTalker.Core
 		/// </summary>
 		private DateTime dicTime;
 
+		/// <summary>
+		/// ユーザー辞書 (.dic) が書き出されていればそれも使う MeCab を作ります。
+		/// </summary>
+		public static MeCab CreateMeCab() =>
+			File.Exists(Path.ChangeExtension(AppPath.UserDictionaryPath, ".dic")) ? new MeCab(AppPath.UserDictionaryPath) : new MeCab();
+
 		public override IEnumerable<SpeakMarkup> EnumerateMarkups(string text)
 		{
 			string dic = Path.ChangeExtension(AppPath.UserDictionaryPath, ".dic");
 			DateTime time = File.GetLastWriteTimeUtc(dic);
 			if (this.mecab == null || time != this.dicTime)
 			{
-				this.mecab = File.Exists(dic) ? new MeCab(AppPath.UserDictionaryPath) : new MeCab();
+				this.mecab = CreateMeCab();
 				this.dicTime = time;
 			}
 			int index = 0;
