@@ -48,15 +48,15 @@ namespace East.WordTalker
 
             /// <summary>
             /// The format gets {0} as total elapsed time and {1} as time since the previous Write,
-            /// e.g. writes at 1.2s and 3.5s log "3.500s" and "2.300s". A message with its own
-            /// braces would break string.Format.
+            /// e.g. writes at 1.2s and 3.5s log "3.500s" and "2.300s". The message is logged as it
+            /// is, braces included.
             /// </summary>
             public void Write(string message)
             {
                 string f = this.format;
                 if (!string.IsNullOrEmpty(message))
                 {
-                    f = f + (" " + message);
+                    f = f + (" " + message.Replace("{", "{{").Replace("}", "}}"));
                 }
                 TimeSpan elapsed = stopwatch.Elapsed;
                 AddInTrace.Information.Write(frame, string.Format(f, 

@@ -32,7 +32,7 @@ namespace East.WordTalker
                 var format = this.format;
                 if (!string.IsNullOrEmpty(message))
                 {
-                    format += " " + message;
+                    format += " " + message.Replace("{", "{{").Replace("}", "}}");
                 }
 
                 // The second figure is the time since the previous Write, or since start when none

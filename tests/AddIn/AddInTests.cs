@@ -458,6 +458,28 @@ namespace East.WordTalker.Tests
 		}
 
 		[Fact]
+		public void ReadingPreferences_SaveTheChosenSpeakersAndANewSampleReadStopsTheOneBefore()
+		{
+			var model = new ReadingPreferenceViewModel { Speaker = 1 };
+			model.ReadingPauseSec.Value = 1;
+			model.Save();
+			new EnglishReadingPreferenceViewModel { Speaker = 1 }.Save();
+			Assert.Same(AddInPreference.CurrentUser.Speaker2, AddInPreference.CurrentUser.ActiveSpeaker);
+			Assert.Same(AddInPreference.CurrentUser.English.Speaker2, AddInPreference.CurrentUser.English.ActiveSpeaker);
+
+			using (var sample = new BackgroundSpeaker { Preference = model })
+			{
+				sample.Speak("一文目。二文目。");
+				Assert.True(SpinWait.SpinUntil(() => Lines("[speech]").Length > 0, 10000));
+				// The first read is now in its one second pause between sentences.
+				Thread.Sleep(300);
+				sample.Speak("三文目。");
+				Thread.Sleep(2000);
+			}
+			Assert.Equal(new[] { "一文目。", "三文目。" }, Lines("[speech]").Select(Heard));
+		}
+
+		[Fact]
 		public void Actions_TraceTheirFailuresInsteadOfThrowingIntoWord()
 		{
 			addIn.StartReading();

@@ -148,6 +148,36 @@ namespace East.WordTalker.Tests
 		}
 
 		[Fact]
+		public void RegistryListKeepsItsOrderAndItemsAfterARemoval()
+		{
+			var list = new RegistryValueCollection(TestKey + @"\List");
+			try
+			{
+				foreach (var n in Enumerable.Range(0, 12)) list.Add("v" + n);
+				Assert.Equal(Enumerable.Range(0, 12).Select(n => "v" + n), list);
+				Assert.True(list.Remove("v1"));
+				Assert.True(list.Remove("v5"));
+				list.Add("v12");
+				Assert.Equal(new[] { "v0", "v2", "v3", "v4", "v6", "v7", "v8", "v9", "v10", "v11", "v12" }, list);
+				Assert.Equal(10, list.IndexOf("v12"));
+				Assert.Equal("v12", list[10]);
+			}
+			finally
+			{
+				list.Clear();
+			}
+		}
+
+		[Fact]
+		public void MeasurementTracesAMessageWithBraces()
+		{
+			using (var measurement = AddInTrace.Measure())
+			{
+				measurement.Write("{ index = 1 }");
+			}
+		}
+
+		[Fact]
 		public void RangeViewModelsClampAndNotify()
 		{
 			var model = new RangeViewModel(-10, 10, 0);

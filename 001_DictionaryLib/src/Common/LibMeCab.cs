@@ -74,8 +74,9 @@ namespace DictionaryLib.Common {
 				throw new ArgumentNullException("text");
 			}
 
-			// The text is encoded with the configured encoding, which must match the dictionary's.
-			var ptr = module.GetProcAddress<mecab_sparse_tostr>()(mecab, encoding.GetBytes(text));
+			// The text is encoded with the configured encoding, which must match the dictionary's, and ends
+			// with the zero that the native parser stops at.
+			var ptr = module.GetProcAddress<mecab_sparse_tostr>()(mecab, encoding.GetBytes(text + "\0"));
 			// Minus one drops the final newline, so Split gives no empty last line, which
 			// LibMeCabNode rejects.
 			var bytes = new byte[MarshalGetLength(ptr) - 1];

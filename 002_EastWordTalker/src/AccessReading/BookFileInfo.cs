@@ -27,11 +27,11 @@ namespace East.WordTalker.AccessReading
 		{
 			get
 			{
-				// Comparison ignores case, so "Book.DOCX" with format "docx" drops the last four
-				// characters; this assumes Title is at least as long as FileFormat.
-				if (Title.ToLower().EndsWith(FileFormat.ToLower()))
+				// Comparison ignores case, so "Book.DOCX" with format "docx" drops the last five
+				// characters, the dot included.
+				if (Title.ToLower().EndsWith("." + FileFormat.ToLower()))
 				{
-					return Title.Substring(0, Title.Length - FileFormat.Length);
+					return Title.Substring(0, Title.Length - FileFormat.Length - 1);
 				}
 				return Title;
 			}

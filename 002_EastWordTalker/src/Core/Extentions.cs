@@ -37,11 +37,11 @@ namespace East.WordTalker.Core
         static ReadLeftBracketHelper English_ReadLeftBracketHelper = new ReadLeftBracketHelper(true);
         static ReadRightBracketHelper English_ReadRightBracketHelper = new ReadRightBracketHelper(true);
 
-        public static void Setup(this SpeakInfo info, Preferences.IReadingPreference preference)
+        public static void Setup(SpeakInfo info, Preferences.IReadingPreference preference)
         {
             // English settings apply only when the text is English and English TTS is enabled;
             // otherwise English text is read with the Japanese voice and rules.
-            if (info.IsEnglish && preference.UseEnglishTts)
+            if (!info.ContentsJapanese && preference.UseEnglishTts)
             {
                 info.FallbackVoice = TtsVoice.DefaultEnglishTts;
                 info.Helpers.AddRange(GetHelpers(preference.English));

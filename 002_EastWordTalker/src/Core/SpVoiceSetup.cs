@@ -66,6 +66,11 @@ namespace East.WordTalker.Core
 			SpVoice spVoice = new SpVoiceClass();
 			foreach (SpObjectToken token in spVoice.GetVoices("", ""))
 			{
+				// A token already under the base key is the system's own voice, not a copy.
+				if (token.Id.StartsWith(@"HKEY_LOCAL_MACHINE\" + basePath, StringComparison.OrdinalIgnoreCase))
+				{
+					continue;
+				}
 				string path = Path.Combine(basePath, Path.GetFileName(token.Id));
 				// false means a missing key is ignored, so calling this twice does not throw.
 				Registry.LocalMachine.DeleteSubKeyTree(path, false);

@@ -157,6 +157,7 @@ namespace East.WordTalker.Core
 			OnSpeakEnd(new SpeakEndEventArgs
 			{
 				Info = speakInfo,
+				Cancelled = this.cancelled,
 				StreamNumber = StreamNumber,
 				StreamPosition = StreamPosition
 			});

@@ -65,22 +65,30 @@ namespace East.WordTalker.DropBox
           FoldersAndFiles.Clear();
           if (RawPath.Count > 0)
           {
-            using (new WaitCursor())
+            try
             {
-              // The root Metadata has no path, so null is passed and lists the root; Path then
-              // shows "/".
-              var path = RawPath.Last().PathLower;
-              var folder = client.GetMetaData(path);
-              Path.Value = path ?? "/";
-              // Folders first, then by name; files are shown only when the name ends in .doc or
-              // .docx, ignoring case.
-              foreach (Metadata child in folder.Entries.OrderBy(e => e.IsFolder ? 0 : 1).ThenBy(n => n.Name))
+              using (new WaitCursor())
               {
-                if (child.IsFolder || displayFileExts.Any(ext => child.Name.ToLower().EndsWith(ext)))
+                // The root Metadata has no path, so null is passed and lists the root; Path then
+                // shows "/".
+                var path = RawPath.Last().PathLower;
+                var folder = client.GetMetaData(path);
+                Path.Value = path ?? "/";
+                // Folders first, then by name; files are shown only when the name ends in .doc or
+                // .docx, ignoring case.
+                foreach (Metadata child in folder.Entries.OrderBy(e => e.IsFolder ? 0 : 1).ThenBy(n => n.Name))
                 {
-                  FoldersAndFiles.Add(child);
+                  if (child.IsFolder || displayFileExts.Any(ext => child.Name.ToLower().EndsWith(ext)))
+                  {
+                    FoldersAndFiles.Add(child);
+                  }
                 }
               }
+            }
+            catch (Exception e)
+            {
+              // A failed listing shows the error page, as a failed login does.
+              context.Navigate(new NetworkUnavailableContext(context, e.Message));
             }
           }
           else

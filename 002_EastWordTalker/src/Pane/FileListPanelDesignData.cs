@@ -22,8 +22,8 @@ namespace East.WordTalker.Pane
             /// Pin and Favorite are wrapped so bindings to Pin.Value and Favorite.Value resolve as
             /// on the real items.
             /// </summary>
-            public Property<bool> Pin { get; }
-            public Property<bool> Favorite { get; }
+            public Property<bool> Pin { get; } = new Property<bool>();
+            public Property<bool> Favorite { get; } = new Property<bool>();
             public bool Recent { get; set; }
         }
         public class Property<T>

@@ -110,6 +110,13 @@ namespace East.WordTalker.Pane
                 Items.Remove(item);
                 // Pin is dropped too, so a removed recent file does not stay persisted as pinned.
                 Pins.Remove(item.Path);
+                // A favourite stays listed as a favourite only; adding it back lets the lists see
+                // the change.
+                item.Recent = false;
+                if (item.Favorite.Value)
+                {
+                    Items.Add(item);
+                }
             }
         }
 
@@ -120,6 +127,11 @@ namespace East.WordTalker.Pane
             {
                 Globals.ThisAddIn.DeleteRecentFile(item.Path);
                 Items.Remove(item);
+                item.Recent = false;
+                if (item.Favorite.Value)
+                {
+                    Items.Add(item);
+                }
             }
         }
 

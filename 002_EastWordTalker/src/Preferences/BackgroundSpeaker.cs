@@ -76,9 +76,11 @@ namespace East.WordTalker.Preferences
 
         private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
+            // The worker that runs this read; Speak may already have put a new one in this.worker.
+            var worker = (BackgroundWorker)sender;
             var text = (string)e.Argument;
             var texts = text.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            if (this.worker.CancellationPending)
+            if (worker.CancellationPending)
             {
                 e.Cancel = true;
                 return;
@@ -92,14 +94,14 @@ namespace East.WordTalker.Preferences
                 var data = value.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (var line in data)
                 {
-                    if (this.worker.CancellationPending)
+                    if (worker.CancellationPending)
                     {
                         e.Cancel = true;
                         return;
                     }
                     // UserState is the line text and the progress value its start offset, e.g. the
                     // second sentence of "AB。CD。" reports 3 with "CD。".
-                    this.worker.ReportProgress(i, line);
+                    worker.ReportProgress(i, line);
                     try
                     {
                         var speakInfo = new SpeakInfo(line);

@@ -84,10 +84,11 @@ namespace East.WordTalker.Preferences
 
         public void Save()
         {
-            // Speaker choice and sample text are not written back here; only the pause, bracket
-            // flag and both voices are.
+            // Sample text is not written back here; the pause, bracket flag, speaker choice and
+            // both voices are.
             AddInPreference.CurrentUser.English.WordReadingPause = this.WordReadingPause;
             AddInPreference.CurrentUser.English.ReadBrackets = this.ReadBrackets;
+            AddInPreference.CurrentUser.English.Speaker = this.Speaker + 1;
             this.Speaker1.Save();
             this.Speaker2.Save();
         }

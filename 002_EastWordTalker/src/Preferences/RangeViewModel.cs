@@ -30,7 +30,7 @@ namespace East.WordTalker.Preferences
             Value = value;
             Tick = tick;
             // Allows a leading minus sign so negative ranges such as Rate (-10..10) can be typed.
-            RegexText = @"\-*[0-9]+";
+            RegexText = @"\-?[0-9]+";
         }
 
         public int Min

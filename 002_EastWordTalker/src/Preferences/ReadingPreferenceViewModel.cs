@@ -85,6 +85,7 @@ namespace East.WordTalker.Preferences
             AddInPreference.CurrentUser.ReadPhoneticGuide = ReadPhoneticGuide;
             AddInPreference.CurrentUser.ReadAlphabetical = ReadAlphabetical;
             AddInPreference.CurrentUser.UseEnglishTts = UseEnglishTts;
+            AddInPreference.CurrentUser.Speaker = Speaker + 1;
             // Each speaker writes into its own preference object.
             Speaker1.Save();
             Speaker2.Save();

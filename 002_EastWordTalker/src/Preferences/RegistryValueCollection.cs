@@ -7,8 +7,8 @@ using System.Linq;
 namespace East.WordTalker.Preferences
 {
     /// <summary>
-    /// Exposes the values named "Item N" under one subkey as a string list; indices are not
-    /// renumbered on removal.
+    /// Exposes the values named "Item N" under one subkey as a string list; a removal moves the
+    /// later items down, so the names stay 0..Count-1.
     /// </summary>
     public class RegistryValueCollection : IList<string>
     {
@@ -55,8 +55,7 @@ namespace East.WordTalker.Preferences
 
         public void Add(string item)
         {
-            // Writes at index Count, so after a removal leaves a gap this can overwrite an
-            // existing item.
+            // Writes at index Count, the next free name, since removals leave no gap.
             this.provider.SetValue<string>(string.Format("Item {0}", this.Count), item);
         }
 
@@ -82,9 +81,8 @@ namespace East.WordTalker.Preferences
         {
             using (var reg = this.provider.CreateSubKey())
             {
-                // Names sort as text, so "Item 10" comes before "Item 2" once there are more than
-                // ten items.
-                var names = reg.GetValueNames().Where(e => e.StartsWith("Item ")).OrderBy(e => e);
+                // Names sort by their number, so "Item 2" comes before "Item 10".
+                var names = reg.GetValueNames().Where(e => e.StartsWith("Item ")).OrderBy(e => int.Parse(e.Substring("Item ".Length)));
                 foreach (var name in names)
                 {
                     // The key stays open across yields until enumeration finishes or the
@@ -118,12 +116,12 @@ namespace East.WordTalker.Preferences
 
         public bool Remove(string item)
         {
-            // IndexOf counts by sorted enumeration position, which matches the "Item N" name only
-            // while names are contiguous and below ten.
+            // IndexOf counts by enumeration position, which matches the "Item N" name since the
+            // names are contiguous.
             int index = IndexOf(item);
             if (index >= 0)
             {
-                this.provider.DeleteValue(string.Format("Item {0}", index));
+                this.RemoveAt(index);
                 return true;
             }
             else
@@ -138,6 +136,12 @@ namespace East.WordTalker.Preferences
         public void RemoveAt(int index)
         {
             this.provider.DeleteValue(string.Format("Item {0}", index));
+            // Later items move down one, so no gap is left.
+            for (int i = index + 1, count = this.Count; i <= count; i++)
+            {
+                this[i - 1] = this[i];
+                this.provider.DeleteValue(string.Format("Item {0}", i));
+            }
         }
 
         IEnumerator IEnumerable.GetEnumerator()

@@ -26,7 +26,11 @@ namespace East.WordTalker.ViewHelper
         {
             // The original brush must be captured before it is replaced; every restore uses it.
             background = AssociatedObject.Background;
-            AssociatedObject.Background = CreateVisualBrush(Placeholder);
+            // The placeholder shows only on an empty box without focus, as after LostFocus.
+            if (String.IsNullOrEmpty(AssociatedObject.Text) && !AssociatedObject.IsFocused)
+            {
+                AssociatedObject.Background = CreateVisualBrush(Placeholder);
+            }
             AssociatedObject.SizeChanged += AssociatedObject_SizeChanged;
             AssociatedObject.TextChanged += AssociatedObject_TextChanged;
             AssociatedObject.GotFocus += AssociatedObject_GotFocus;
