@@ -22,11 +22,11 @@ namespace DictionaryLib.Common {
 
 			// At most two parts, so only the first tab separates the surface from the
 			// comma-separated features.
-			var array = text.Split(new[] { '\t' }, 2);
-			this.Surface = array.FirstOrDefault();
+			var parts = text.Split(new[] { '\t' }, 2);
+			this.Surface = parts.FirstOrDefault();
 			// With no feature part, data stays empty and every feature getter returns null.
-			if (array.Length > 1 && !string.IsNullOrEmpty(array[1])) {
-				this.data.AddRange(array[1].Split(','));
+			if (parts.Length > 1 && !string.IsNullOrEmpty(parts[1])) {
+				this.data.AddRange(parts[1].Split(','));
 			}
 		}
 

@@ -10,10 +10,10 @@ namespace DictionaryLib.Common {
         /// Each user dictionary path has its extension replaced with .dic, so a path given with any
         /// other extension still loads the compiled dictionary beside it.
         /// </summary>
-        public MeCab(params string[] userDicPath) {
+        public MeCab(params string[] userDicPaths) {
             this.mecab = MeCabTagger.Create(new MeCabParam() {
                 DicDir = MeCabConfig.IpaDic,
-                UserDic = userDicPath.Select(path => Path.ChangeExtension(path, ".dic")).ToArray(),
+                UserDic = userDicPaths.Select(path => Path.ChangeExtension(path, ".dic")).ToArray(),
             });
         }
         public IEnumerable<MeCabNode> Parse(string text) {

@@ -15,8 +15,8 @@ namespace DictionaryLib.Common {
             var sb = new StringBuilder();
             // Preceding whitespace is rebuilt as plain spaces, so tabs or full-width spaces come
             // back as ASCII spaces of the same count.
-            int l = self.RLength - self.Length;
-            for(int i = 0; i < l; i++) {
+            int leadingSpaces = self.RLength - self.Length;
+            for(int i = 0; i < leadingSpaces; i++) {
                 sb.Append(" ");
             }
             sb.Append(self.Surface);

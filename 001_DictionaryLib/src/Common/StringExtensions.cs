@@ -34,14 +34,14 @@ namespace DictionaryLib.Common
         /// </summary>
         public static int CountEnds(this string self, string str)
         {
-            var alines = self.Reverse().ToArray();
-            var blines = str.Reverse().ToArray();
+            var selfReversed = self.Reverse().ToArray();
+            var strReversed = str.Reverse().ToArray();
 
             int ret = 0;
-            int aMax = Math.Min(alines.Length, blines.Length);
+            int maxCount = Math.Min(selfReversed.Length, strReversed.Length);
             // Counts matching UTF-16 chars from the end. For example, "食べる" and "見る" give 1, and
             // an empty string gives 0.
-            for (; ret < aMax && alines[ret] == blines[ret]; ret++) { }
+            for (; ret < maxCount && selfReversed[ret] == strReversed[ret]; ret++) { }
 
             return ret;
         }

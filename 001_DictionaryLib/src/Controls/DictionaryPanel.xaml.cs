@@ -67,13 +67,13 @@ namespace DictionaryLib.Controls
 
                 // A match needs all four key fields to be equal, compared by ordinal string
                 // equality.
-                WordInfo ret = Items.FirstOrDefault(e =>
+                WordInfo existing = Items.FirstOrDefault(e =>
                     e.OriginalWord == item.OriginalWord
                     && e.Word == item.Word
                     && e.Yomi == item.Yomi
                     && e.SpeechYomi == item.SpeechYomi);
 
-                if (ret == null)
+                if (existing == null)
                 {
                     // The incoming object itself is added with a fresh Id, so it cannot clash with
                     // an existing one. A later duplicate in the same collection then matches this
@@ -85,11 +85,11 @@ namespace DictionaryLib.Controls
 
                 // On a match the existing Id and key fields stay, and features and note come from
                 // the incoming entry.
-                ret.Feature1 = item.Feature1;
-                ret.Feature2 = item.Feature2;
-                ret.Feature3 = item.Feature3;
-                ret.Feature4 = item.Feature4;
-                ret.Note = item.Note;
+                existing.Feature1 = item.Feature1;
+                existing.Feature2 = item.Feature2;
+                existing.Feature3 = item.Feature3;
+                existing.Feature4 = item.Feature4;
+                existing.Note = item.Note;
             }
         }
 
@@ -107,7 +107,7 @@ namespace DictionaryLib.Controls
 
             view.Filter = obj =>
             {
-                if (!(obj is WordInfo t))
+                if (!(obj is WordInfo info))
                 {
                     // Rows that are not WordInfo are always kept visible.
                     return true;
@@ -115,10 +115,10 @@ namespace DictionaryLib.Controls
 
                 // Matching is case-sensitive and ordinal. Null fields never match, and Note is not
                 // searched.
-                return t.Word?.Contains(keyword) == true
-                    || t.OriginalWord?.Contains(keyword) == true
-                    || t.Yomi?.Contains(keyword) == true
-                    || t.SpeechYomi?.Contains(keyword) == true;
+                return info.Word?.Contains(keyword) == true
+                    || info.OriginalWord?.Contains(keyword) == true
+                    || info.Yomi?.Contains(keyword) == true
+                    || info.SpeechYomi?.Contains(keyword) == true;
             };
         }
 

@@ -5,18 +5,18 @@ using System.Windows.Data;
 using DictionaryLib.Dictionary;
 
 namespace DictionaryLib.Controls {
-	[ValueConversion(typeof(object), typeof(bool))]
+	[ValueConversion(typeof(MeCabFeature), typeof(string))]
 	class FeatureDisplayConverter : DependencyObject, IValueConverter {
 		/// <summary>
 		/// Any value that is not a MeCabFeature, null included, shows as null.
 		/// </summary>
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
-			var t = value as MeCabFeature;
+			var feature = value as MeCabFeature;
 
-			if (t == null) {
+			if (feature == null) {
 				return null;
 			} else {
-				return t.ToString();
+				return feature.ToString();
 			}
 		}
 
