@@ -171,15 +171,15 @@ namespace East.WordTalker
         /// <summary>
         /// リボンにイメージを読込みます。
         /// </summary>
-        /// <param name="image"></param>
+        /// <param name="imageName"></param>
         /// <returns></returns>
-        public stdole.IPictureDisp Ribbon_loadImage(string image)
+        public stdole.IPictureDisp Ribbon_loadImage(string imageName)
         {
             // The name comes from the ribbon XML or from the image names passed in this class; an
             // unknown name or a non-Bitmap resource yields null rather than an exception.
-            var img = Properties.Resources.ResourceManager.GetObject(image) as Bitmap;
+            var bitmap = Properties.Resources.ResourceManager.GetObject(imageName) as Bitmap;
             // Returning null here leaves the control without an image.
-            return (img == null) ? null : PictureConverter.ImageToPictureDisp(img);
+            return (bitmap == null) ? null : PictureConverter.ImageToPictureDisp(bitmap);
         }
         #endregion
 

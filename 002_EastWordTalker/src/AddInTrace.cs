@@ -53,13 +53,13 @@ namespace East.WordTalker
             /// </summary>
             public void Write(string message)
             {
-                string f = this.format;
+                string format = this.format;
                 if (!string.IsNullOrEmpty(message))
                 {
-                    f = f + (" " + message.Replace("{", "{{").Replace("}", "}}"));
+                    format += " " + message.Replace("{", "{{").Replace("}", "}}");
                 }
                 TimeSpan elapsed = stopwatch.Elapsed;
-                AddInTrace.Information.Write(frame, string.Format(f, 
+                AddInTrace.Information.Write(frame, string.Format(format, 
                     elapsed.TotalSeconds.ToString("0.000s"),
                     (elapsed - last).TotalSeconds.ToString("0.000s")));
                 last = elapsed;

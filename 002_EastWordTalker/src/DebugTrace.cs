@@ -62,8 +62,7 @@ namespace East.WordTalker
         public static Measurement Measure()
         {
             // The format takes the method name, total elapsed seconds and seconds since the
-            // previous Write, so a call at 1.250s after one at 0.800s logs "M: X(1.250s)(0.450s)"
-            // shape values 1.250s and 0.450s.
+            // previous Write, so a call at 1.250s after one at 0.800s logs "Method: 1.250s(0.450s)".
             return new Measurement(GetFrame(1), "{0}: {1}({2})");
         }
 
@@ -110,12 +109,11 @@ namespace East.WordTalker
         /// points to the caller of the public method.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static StackFrame GetFrame(int frame)
+        private static StackFrame GetFrame(int skipFrames)
         {
-            var t = new StackTrace();
             // Adding one skips GetFrame itself; passing 1 then skips the public method and lands
             // on its caller.
-            return t.GetFrame(frame + 1);
+            return new StackTrace().GetFrame(skipFrames + 1);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

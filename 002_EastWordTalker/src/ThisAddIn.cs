@@ -486,10 +486,10 @@ namespace East.WordTalker
         public void Restore() => this.Try(() =>
         {
             var document = this.Application.ActiveDocument;
-            if (this.restores.TryGetValue(document, out var list))
+            if (this.restores.TryGetValue(document, out var actions))
             {
                 this.restores.Remove(document);
-                foreach (var restore in list.Values)
+                foreach (var restore in actions.Values)
                 {
                     restore();
                 }
@@ -506,13 +506,13 @@ namespace East.WordTalker
 
         private void Remember<T>(Word.Document document, string key, T old, Action<T> restore)
         {
-            if (!this.restores.TryGetValue(document, out var list))
+            if (!this.restores.TryGetValue(document, out var actions))
             {
-                this.restores[document] = list = new Dictionary<string, Action>();
+                this.restores[document] = actions = new Dictionary<string, Action>();
             }
-            if (!list.ContainsKey(key))
+            if (!actions.ContainsKey(key))
             {
-                list[key] = () => restore(old);
+                actions[key] = () => restore(old);
             }
         }
 

@@ -131,37 +131,37 @@ namespace East.WordTalker.Core
 		/// <returns></returns>
 		public static IEnumerable<Wd.Range> EnumerateReadingRange(this Wd.Range range, bool readPhoneticGuide)
 		{
-			List<Tuple<int, int, bool>> list = new List<Tuple<int, int, bool>>();
+			List<Tuple<int, int, bool>> words = new List<Tuple<int, int, bool>>();
 			StringBuilder sb = new StringBuilder();
 			int prevEnd = range.Start;
 			bool isJapanese = false;
 
-			foreach (WordChar r in EnumerateChars(range))
+			foreach (WordChar wordChar in EnumerateChars(range))
 			{
-				string value = r.Text;
+				string value = wordChar.Text;
 
-				if (r.CharType == WordCharType.Shape)   // 図形は別名に置き換える
+				if (wordChar.CharType == WordCharType.Shape)   // 図形は別名に置き換える
 				{
-					value = r.Alias;
+					value = wordChar.Alias;
 				}
-				else if (r.CharType == WordCharType.PhoneticGuide && readPhoneticGuide)    // フリガナ置き換えの場合は別名に置き換える。
+				else if (wordChar.CharType == WordCharType.PhoneticGuide && readPhoneticGuide)    // フリガナ置き換えの場合は別名に置き換える。
 				{
-					value = r.Alias;
+					value = wordChar.Alias;
 				}
 
 				// Whitespace and paragraph ends split words; each word is marked Japanese if any
 				// character in it is.
-				if (r.CharType == WordCharType.EndControl || r.CharType == WordCharType.WhiteSpace)
+				if (wordChar.CharType == WordCharType.EndControl || wordChar.CharType == WordCharType.WhiteSpace)
 				{
 					if (sb.Length > 0)
 					{
 						AddInTrace.TraceInformation(new { text = sb.ToString(), isJapanese });
 						// A word spans from the end of the previous separator to the start of this
 						// one, in document positions.
-						list.Add(new Tuple<int, int, bool>(prevEnd, r.Start, isJapanese));
+						words.Add(new Tuple<int, int, bool>(prevEnd, wordChar.Start, isJapanese));
 						sb.Clear();
 					}
-					prevEnd = r.End;
+					prevEnd = wordChar.End;
 					isJapanese = false;
 				}
 				else
@@ -174,19 +174,19 @@ namespace East.WordTalker.Core
 			if (sb.Length > 0)
 			{
 				AddInTrace.TraceInformation(new { text = sb.ToString(), isJapanese });
-				list.Add(new Tuple<int, int, bool>(prevEnd, range.End, isJapanese));
+				words.Add(new Tuple<int, int, bool>(prevEnd, range.End, isJapanese));
 			}
 
-			if (list.Count > 0)
+			if (words.Count > 0)
 			{
-				Tuple<int, int, bool> currentWord = list.First();
+				Tuple<int, int, bool> currentWord = words.First();
 				Tuple<int, int, bool> lastWord = currentWord;
-				bool beforeStatus = currentWord.Item3;
-				foreach (var word in list)
+				bool currentIsJapanese = currentWord.Item3;
+				foreach (var word in words)
 				{
 					// Neighbouring words with the same language are merged; a range is emitted
 					// each time the language changes.
-					if (beforeStatus != word.Item3)
+					if (currentIsJapanese != word.Item3)
 					{
 						// Duplicate keeps the caller's range unchanged while a separate range is
 						// emitted.
@@ -194,7 +194,7 @@ namespace East.WordTalker.Core
 						r.SetRange(currentWord.Item1, lastWord.Item2);
 						yield return r;
 						currentWord = word;
-						beforeStatus = word.Item3;
+						currentIsJapanese = word.Item3;
 					}
 
 					lastWord = word;
@@ -228,9 +228,9 @@ namespace East.WordTalker.Core
 					map.AddRange(Enumerable.Repeat(new CharacterRange(), listString.Length + 1));
 				}
 			}
-			foreach (WordChar r in EnumerateChars(range))
+			foreach (WordChar wordChar in EnumerateChars(range))
 			{
-				if (r.CharType == WordCharType.EndControl)
+				if (wordChar.CharType == WordCharType.EndControl)
 				{
 					// Counts trailing paragraph marks only; any other character resets the count
 					// to zero.
@@ -241,18 +241,18 @@ namespace East.WordTalker.Core
 					move = 0;
 				}
 
-				if (r.CharType == WordCharType.Shape)       // 図形は別名に置き換える
+				if (wordChar.CharType == WordCharType.Shape)       // 図形は別名に置き換える
 				{
-					markups.Add(new SpeakSubstitute { MarkupType = SpeakMarkupType.Shape, Index = sb.Length, Text = r.Text, Alias = r.Alias });
+					markups.Add(new SpeakSubstitute { MarkupType = SpeakMarkupType.Shape, Index = sb.Length, Text = wordChar.Text, Alias = wordChar.Alias });
 				}
-				else if (r.CharType == WordCharType.PhoneticGuide && readPhoneticGuide)    // フリガナ置き換えの場合は別名に置き換える。
+				else if (wordChar.CharType == WordCharType.PhoneticGuide && readPhoneticGuide)    // フリガナ置き換えの場合は別名に置き換える。
 				{
-					markups.Add(new SpeakSubstitute { MarkupType = SpeakMarkupType.PhoneticGuide, Index = sb.Length, Text = r.Text, Alias = r.Alias });
+					markups.Add(new SpeakSubstitute { MarkupType = SpeakMarkupType.PhoneticGuide, Index = sb.Length, Text = wordChar.Text, Alias = wordChar.Alias });
 				}
-				sb.Append(r.Text);
+				sb.Append(wordChar.Text);
 				// One map entry per character of Text, so map indices equal text indices before
 				// TrimEnd.
-				map.AddRange(Enumerable.Repeat(r, r.Text.Length));
+				map.AddRange(Enumerable.Repeat(wordChar, wordChar.Text.Length));
 			}
 			// Pulls the range end back past the trailing marks that are trimmed from the text.
 			range.MoveEnd(Wd.WdUnits.wdCharacter, move);

@@ -41,7 +41,7 @@ namespace East.WordTalker.Core
 			{
 				// System.Speech voices are listed first, so on a name clash the VoiceInfo version
 				// wins over the SAPI token.
-				var synthesizers = synthesizer.GetInstalledVoices().Where(e => e.Enabled).
+				var voices = synthesizer.GetInstalledVoices().Where(e => e.Enabled).
 					Select(e => new TtsVoice
 					{
 						Name = e.VoiceInfo.Name,
@@ -57,7 +57,7 @@ namespace East.WordTalker.Core
 						string name = token.GetAttribute("Name");
 						// SAPI-only voices are added only when their Language attribute parses as
 						// a hex LCID; others are skipped.
-						if (!synthesizers.Select(e => e.Name).Contains(name))
+						if (!voices.Select(e => e.Name).Contains(name))
 						{
 							string culture = token.GetAttribute("Language");
 
@@ -66,7 +66,7 @@ namespace East.WordTalker.Core
 							if (int.TryParse(culture, NumberStyles.HexNumber, NumberFormatInfo.InvariantInfo, out cultureId))
 							{
 								CultureInfo cultureInfo = CultureInfo.GetCultureInfo(cultureId);
-								synthesizers.Add(new TtsVoice
+								voices.Add(new TtsVoice
 								{
 									Name = name,
 									VoiceData = token,
@@ -81,9 +81,9 @@ namespace East.WordTalker.Core
 				}
 				// Throws on duplicate names; the Contains check above keeps SAPI voices from
 				// clashing with System.Speech ones.
-				ttsMap = synthesizers.ToDictionary(e => e.Name);
-				JapaneseTts = synthesizers.Where(e => e.Culture.Equals(CultureInfo.GetCultureInfo("ja-JP"))).ToList();
-				EnglishTts = synthesizers.Where(e => e.Culture.Equals(CultureInfo.GetCultureInfo("en-US"))).ToList();
+				ttsMap = voices.ToDictionary(e => e.Name);
+				JapaneseTts = voices.Where(e => e.Culture.Equals(CultureInfo.GetCultureInfo("ja-JP"))).ToList();
+				EnglishTts = voices.Where(e => e.Culture.Equals(CultureInfo.GetCultureInfo("en-US"))).ToList();
 				Installed = JapaneseTts.Any() && EnglishTts.Any();
 				// Null when no voice exists for the culture; SpeakInfo's constructor then throws.
 				DefaultJapaneseTts = JapaneseTts.FirstOrDefault();

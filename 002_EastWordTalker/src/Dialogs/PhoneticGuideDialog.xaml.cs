@@ -80,11 +80,11 @@ namespace East.WordTalker.Dialogs
                 var doc = Globals.ThisAddIn.Application.ActiveDocument;
 
                 e.Cancel = false;
-                foreach (var i in Globals.ThisAddIn.InsertPhoneticGuide((bool)e.Argument))
+                foreach (var position in Globals.ThisAddIn.InsertPhoneticGuide((bool)e.Argument))
                 {
                     // Each step reports the current end of the document as the maximum, since
                     // inserting guides can lengthen it.
-                    myWorker.ReportProgress(i, doc.Paragraphs.Last.Range.End);
+                    myWorker.ReportProgress(position, doc.Paragraphs.Last.Range.End);
                     if (myWorker.CancellationPending)
                     {
                         e.Cancel = true;

@@ -106,8 +106,8 @@ namespace East.WordTalker.DropBox
     public byte[] GetFile(string path)
     {
       var client = CreateClient();
-      IDownloadResponse<FileMetadata> a = client.Files.DownloadAsync(path).Result;
-      return a.GetContentAsByteArrayAsync().Result;
+      IDownloadResponse<FileMetadata> response = client.Files.DownloadAsync(path).Result;
+      return response.GetContentAsByteArrayAsync().Result;
     }
 
     private DropboxClient CreateClient()

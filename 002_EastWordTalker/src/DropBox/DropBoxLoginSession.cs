@@ -22,15 +22,15 @@ namespace East.WordTalker.DropBox
 
     public bool Load()
     {
-      byte[] pass = AddInPreference.CurrentUser.DropBoxUserLogin;
+      byte[] encrypted = AddInPreference.CurrentUser.DropBoxUserLogin;
       // An empty blob means nothing was saved, as after Clear.
-      if (pass.Length > 0)
+      if (encrypted.Length > 0)
       {
         try
         {
           using (var key = RSAKeyStore.FromCspBlob(AppPath.AddinCspFilePath))
           {
-            string plain = key.Decrypt(pass);
+            string plain = key.Decrypt(encrypted);
             // A tab means the stored value is in the older format; it is rejected so the user
             // signs in again.
             if (plain.Contains("\t")) // "\t" is a delimiter in the preference before 1.0.1u.

@@ -24,7 +24,7 @@ namespace East.WordTalker.DropBox
       InitializeComponent();
       this.client = client;
 
-      // for CRSF spoofing
+      // for CSRF spoofing
 
       state = Guid.NewGuid().ToString("N");
     }

@@ -26,11 +26,11 @@ namespace East.WordTalker.Pane
         {
             // The property name to sort by is taken from the enum member name, so BookmarkOrder
             // members must match BookmarkItem property names.
-            SelectedOrder.Subscribe(o =>
+            SelectedOrder.Subscribe(order =>
                 {
                     var view = CollectionViewSource.GetDefaultView(Items);
                     view.SortDescriptions.Clear();
-                    view.SortDescriptions.Add(new SortDescription(o.ToString(), ListSortDirection.Ascending));
+                    view.SortDescriptions.Add(new SortDescription(order.ToString(), ListSortDirection.Ascending));
                 });
             ReloadCommand.Subscribe(_ =>
                 {

@@ -8,7 +8,7 @@ namespace East.WordTalker.Pane
     /// </summary>
     internal class FileListPanelDesignData
     {
-        public class _ListViewSource
+        public class ListViewSourceData
         {
             public List<Item> View { get; set; }
         }
@@ -31,6 +31,6 @@ namespace East.WordTalker.Pane
             public T Value { get; set; }
         }
 
-        public _ListViewSource ListViewSource { get; } = new _ListViewSource();
+        public ListViewSourceData ListViewSource { get; } = new ListViewSourceData();
     }
 }

@@ -43,8 +43,8 @@ namespace East.WordTalker.Pane
             if (item == null)
             {
                 // New item gets one above the highest rate, or 1 when Items is empty.
-                int rate = Items.Max(e => (int?)e.Rate).GetValueOrDefault();
-                Items.Add(new FileItem(path, rate + 1, true, false, false));
+                int maxRate = Items.Max(e => (int?)e.Rate).GetValueOrDefault();
+                Items.Add(new FileItem(path, maxRate + 1, true, false, false));
             }
             else
             {
@@ -82,17 +82,17 @@ namespace East.WordTalker.Pane
         {
             // With rates 1..5 listed, a reopened file at rate 3 becomes 6, while one already at 5
             // keeps its rate.
-            int rate = Items.Max(e => (int?)e.Rate).GetValueOrDefault();
+            int maxRate = Items.Max(e => (int?)e.Rate).GetValueOrDefault();
             var item = Items.FirstOrDefault(e => e.Path == path);
             if (item == null)
             {
-                item = new FileItem(path, rate + 1, Favorites.Contains(path), Pins.Contains(path), true);
+                item = new FileItem(path, maxRate + 1, Favorites.Contains(path), Pins.Contains(path), true);
             }
             else
             {
-                if (item.Rate < rate)
+                if (item.Rate < maxRate)
                 {
-                    item.Rate = rate + 1;
+                    item.Rate = maxRate + 1;
                 }
                 item.Recent = true;
                 // Remove then re-add moves the item to the end and raises a collection change.

@@ -79,20 +79,20 @@ namespace East.WordTalker.Preferences
             // The worker that runs this read; Speak may already have put a new one in this.worker.
             var worker = (BackgroundWorker)sender;
             var text = (string)e.Argument;
-            var texts = text.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            var paragraphs = text.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
             if (worker.CancellationPending)
             {
                 e.Cancel = true;
                 return;
             }
-            int i = 0;
-            foreach (var temp in texts)
+            int offset = 0;
+            foreach (var paragraph in paragraphs)
             {
                 // Breaks each paragraph after every Japanese or ASCII full stop so each sentence
                 // is spoken and highlighted on its own.
-                string value = temp.Replace("。", "。" + Environment.NewLine).Replace(".", "." + Environment.NewLine);
-                var data = value.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (var line in data)
+                var sentences = paragraph.Replace("。", "。" + Environment.NewLine).Replace(".", "." + Environment.NewLine)
+                    .Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (var line in sentences)
                 {
                     if (worker.CancellationPending)
                     {
@@ -101,7 +101,7 @@ namespace East.WordTalker.Preferences
                     }
                     // UserState is the line text and the progress value its start offset, e.g. the
                     // second sentence of "AB。CD。" reports 3 with "CD。".
-                    worker.ReportProgress(i, line);
+                    worker.ReportProgress(offset, line);
                     try
                     {
                         var speakInfo = new SpeakInfo(line);
@@ -116,11 +116,11 @@ namespace East.WordTalker.Preferences
                     // Pause between sentences; runs before the next cancel check, so Stop can wait
                     // up to this long.
                     Thread.Sleep(this.Preference.ReadingPause);
-                    i += line.Length;
+                    offset += line.Length;
                 }
                 // Counts the newline that split the paragraphs; blank lines removed by the split
                 // are not counted, so offsets drift after them.
-                i += Environment.NewLine.Length;
+                offset += Environment.NewLine.Length;
             }
         }
 

@@ -62,9 +62,8 @@ namespace East.WordTalker.Preferences
                 {
                     // Enums are stored as their Int32 value, so the default must also convert to
                     // int before the lookup.
-                    var o = key.GetValue(name, Convert.ToInt32(defaultValue));
-                    o = Enum.ToObject(typeof(T), o);
-                    return (T)o;
+                    var stored = key.GetValue(name, Convert.ToInt32(defaultValue));
+                    return (T)Enum.ToObject(typeof(T), stored);
                 }
 
                 if (typeof(T) == typeof(DateTime))
@@ -98,8 +97,7 @@ namespace East.WordTalker.Preferences
                 }
                 else if (value is bool)
                 {
-                    var v = value as bool?;
-                    key.SetValue(name, v == true ? 1 : 0, RegistryValueKind.DWord);
+                    key.SetValue(name, (value as bool?) == true ? 1 : 0, RegistryValueKind.DWord);
                 }
                 else if (value is DateTime)
                 {

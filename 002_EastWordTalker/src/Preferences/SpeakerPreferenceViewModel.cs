@@ -12,10 +12,10 @@ namespace East.WordTalker.Preferences
         /// RangeViewModel throws if the stored volume is outside 0..100 or the rate outside
         /// -10..10.
         /// </summary>
-        public SpeakerPreferenceViewModel(SpeakerPreference preference, List<string> ttsName)
+        public SpeakerPreferenceViewModel(SpeakerPreference preference, List<string> ttsNames)
         {
             this.preference = preference;
-            TtsNameItems = ttsName;
+            TtsNameItems = ttsNames;
             TtsName = preference.TtsName;
             Volume = new RangeViewModel(0, 100, preference.Volume, 10);
             Rate = new RangeViewModel(-10, 10, preference.Rate, 1);
