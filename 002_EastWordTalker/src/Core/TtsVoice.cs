@@ -103,7 +103,6 @@ namespace East.WordTalker.Core
 			{
 				TtsVoice tts = ttsMap[name];
 				tts.VoiceData = null;
-				ttsMap[name] = null;
 				ttsMap.Remove(name);
 			}
 			ttsMap = null;

@@ -5,7 +5,7 @@ namespace East.WordTalker.Core
 	/// <summary>
 	/// Start and End are document positions, matching Word.Range offsets.
 	/// </summary>
-	[global::System.Diagnostics.DebuggerDisplay("Text = {Text}, Start = {Start}, End = {End}")]
+	[System.Diagnostics.DebuggerDisplay("Text = {Text}, Start = {Start}, End = {End}")]
 	public class CharacterRange
 	{
 		/// <summary>
@@ -28,7 +28,7 @@ namespace East.WordTalker.Core
 	/// One entry per character returned by Range.Characters; Alias holds the spoken replacement for
 	/// shapes and phonetic guides.
 	/// </summary>
-	[global::System.Diagnostics.DebuggerDisplay("CharType = {CharType}, Text = {Text}, Code = {ToHexString()}, Start = {Start}, End = {End}")]
+	[System.Diagnostics.DebuggerDisplay("CharType = {CharType}, Text = {Text}, Code = {ToHexString()}, Start = {Start}, End = {End}")]
 	public class WordChar : CharacterRange
 	{
 		/// <summary>

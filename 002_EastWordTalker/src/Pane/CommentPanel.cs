@@ -67,7 +67,7 @@ namespace East.WordTalker.Pane
         /// <summary>
         /// Text is stripped of control characters; a null range text gives an empty string.
         /// </summary>
-        public string Comment => ((comment.Range.Text ?? string.Empty)).RemoveControls();
+        public string Comment => (comment.Range.Text ?? string.Empty).RemoveControls();
 
         public int Start => comment.Scope.Start;
         public int PageStart
@@ -136,7 +136,7 @@ namespace East.WordTalker.Pane
         }
 
         public string Author => comment.Author;
-        public string Comment => ((comment.Range.Text ?? string.Empty)).RemoveControls();
+        public string Comment => (comment.Range.Text ?? string.Empty).RemoveControls();
     }
 
     public class CommentPanelDesignData

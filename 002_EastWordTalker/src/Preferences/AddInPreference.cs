@@ -171,8 +171,7 @@ namespace East.WordTalker.Preferences
             {
                 // Read as a REG_MULTI_SZ value; a value stored with another kind makes the cast
                 // throw.
-                var data = this.provider.GetValue<string[]>("FavoriteDocuments", new string[0]);
-                return data;
+                return this.provider.GetValue<string[]>("FavoriteDocuments", new string[0]);
             }
             set
             {
@@ -189,8 +188,7 @@ namespace East.WordTalker.Preferences
         {
             get
             {
-                var data = this.provider.GetValue<string[]>("PinnedDocuments", new string[0]);
-                return data;
+                return this.provider.GetValue<string[]>("PinnedDocuments", new string[0]);
             }
             set
             {

@@ -18,12 +18,10 @@ namespace East.WordTalker.ViewHelper
                 return DependencyProperty.UnsetValue;
 
             // Values that are not defined members of the enum return UnsetValue.
-            if (Enum.IsDefined(value.GetType(), value) == false)
+            if (!Enum.IsDefined(value.GetType(), value))
                 return DependencyProperty.UnsetValue;
 
-            object enumValue = Enum.Parse(value.GetType(), checkValue);
-
-            return enumValue.Equals(value);
+            return Enum.Parse(value.GetType(), checkValue).Equals(value);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -32,13 +30,12 @@ namespace East.WordTalker.ViewHelper
             if (checkValue == null)
                 return DependencyProperty.UnsetValue;
 
-            bool useValue = (bool)value;
             // Only true writes back. False returns DoNothing, so an option being cleared leaves
             // the source as the newly chosen option set it.
-            if (useValue)
+            if ((bool)value)
                 return Enum.Parse(targetType, checkValue);
 
-            return System.Windows.Data.Binding.DoNothing;
+            return Binding.DoNothing;
         }
     }
 }

@@ -19,17 +19,17 @@ namespace East.WordTalker.WordHelper
         /// <summary>
         /// EQ フィールド（Word では数式フィールド）か判定します。
         /// </summary>
-        public static bool IsFormula(this Word.Field @field) => @field.Type == Word.WdFieldType.wdFieldFormula;
+        public static bool IsFormula(this Word.Field field) => field.Type == Word.WdFieldType.wdFieldFormula;
 
         /// <summary>
         /// 組み文字のフィールドに一致させます。他のフィールドは不一致です。
         /// </summary>
-        public static Match MatchTypeSetting(this Word.Field @field) => @field.IsFormula() ? Regex.Match(@field.Code.Text, ExtractTypeSettingPattern) : Match.Empty;
+        public static Match MatchTypeSetting(this Word.Field field) => field.IsFormula() ? Regex.Match(field.Code.Text, ExtractTypeSettingPattern) : Match.Empty;
 
         /// <summary>
         /// 囲い文字のフィールドに一致させます。他のフィールドは不一致です。
         /// </summary>
-        public static Match MatchEnclosedCharactor(this Word.Field @field) => @field.IsFormula() ? Regex.Match(@field.Code.Text, ExtractEnclosedCharactorPattern) : Match.Empty;
+        public static Match MatchEnclosedCharactor(this Word.Field field) => field.IsFormula() ? Regex.Match(field.Code.Text, ExtractEnclosedCharactorPattern) : Match.Empty;
 
         /// <summary>
         /// 図の読み（代替テキスト、それが空ならタイトル）を取得します。

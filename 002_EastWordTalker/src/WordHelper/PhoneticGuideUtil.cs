@@ -12,13 +12,13 @@ namespace East.WordTalker.WordHelper
         /// </summary>
         public const string ExtractPhoneticGuidePattern = @"(\\o\\ad\(\\s\\up \d{1,2}\()([^\)]+)\),(.+)\)";
 
-        public static Match MatchPhoneticGuide(this Word.Field @field)
+        public static Match MatchPhoneticGuide(this Word.Field field)
         {
             // Ruby is stored as an EQ field, which Word reports as a formula field; other field
             // types return an unsuccessful match.
-            if (@field.Type != Word.WdFieldType.wdFieldFormula) return Match.Empty;
+            if (field.Type != Word.WdFieldType.wdFieldFormula) return Match.Empty;
 
-            return Regex.Match(@field.Code.Text, ExtractPhoneticGuidePattern);
+            return Regex.Match(field.Code.Text, ExtractPhoneticGuidePattern);
         }
     }
 }

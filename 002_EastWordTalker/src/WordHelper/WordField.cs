@@ -7,11 +7,11 @@ namespace East.WordTalker.WordHelper
     /// </summary>
     class WordField
     {
-        public WordField(Word.Field @field)
+        public WordField(Word.Field field)
         {
-            this.Type = @field.Type;
-            this.Code = @field.Code.Text;
-            this.Result = @field.Result.Text;
+            this.Type = field.Type;
+            this.Code = field.Code.Text;
+            this.Result = field.Result.Text;
         }
 
         public Word.WdFieldType Type { get; }
