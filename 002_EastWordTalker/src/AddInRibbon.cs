@@ -90,13 +90,13 @@ namespace East.WordTalker
             AddInTrace.TraceInformation("リボンが作成されました。");
             // The volume list runs from 100 down to 0 in steps of 10, giving 11 items; index 0 is
             // 100 and index 10 is 0.
-            for(var v=100; v>=0; v-=10)
+            for (var v = Preferences.SpeakerPreference.VolumeMax; v >= Preferences.SpeakerPreference.VolumeMin; v -= Preferences.SpeakerPreference.VolumeDelta)
             {
                 this.volumeItems.Add(v);
             }
             // The rate list runs from 10 down to -10 in steps of 1, giving 21 items; index 0 is
             // 10, index 10 is 0 and index 20 is -10.
-            for(var r=10; r>=-10; r--)
+            for (var r = Preferences.SpeakerPreference.RateMax; r >= Preferences.SpeakerPreference.RateMin; r -= Preferences.SpeakerPreference.RateDelta)
             {
                 this.rateItems.Add(r);
             }

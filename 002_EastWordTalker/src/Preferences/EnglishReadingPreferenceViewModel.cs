@@ -11,9 +11,9 @@ namespace East.WordTalker.Preferences
         /// </summary>
         public EnglishReadingPreferenceViewModel()
         {
-            this.WordReadingPauseSec = new DoubleRangeViewModel(0, 1, AddInPreference.CurrentUser.English.WordReadingPauseSec, 0.1);
+            this.WordReadingPauseSec = new DoubleRangeViewModel(EnglishReadingPreference.PauseMin, EnglishReadingPreference.PauseMax, AddInPreference.CurrentUser.English.WordReadingPauseSec, EnglishReadingPreference.PauseDelta);
             this.ReadBrackets = AddInPreference.CurrentUser.English.ReadBrackets;
-            this.SampleText = global::East.WordTalker.Properties.Resources.EnglishSampleText;
+            this.SampleText = Properties.Resources.EnglishSampleText;
             // The stored setting is 1-based (1 or 2) while this view model uses 0 or 1 for
             // Speaker.
             this.Speaker = AddInPreference.CurrentUser.English.Speaker - 1;

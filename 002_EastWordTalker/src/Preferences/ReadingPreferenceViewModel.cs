@@ -13,7 +13,7 @@ namespace East.WordTalker.Preferences
         {
             // Throws ArgumentException if the stored pause is outside 0.0..5.0 seconds; the step
             // is 0.1.
-            ReadingPauseSec = new DoubleRangeViewModel(0.0, 5.0, AddInPreference.CurrentUser.ReadingPauseSec, 0.1);
+            ReadingPauseSec = new DoubleRangeViewModel(ReadingPreference.PauseMin, ReadingPreference.PauseMax, AddInPreference.CurrentUser.ReadingPauseSec, ReadingPreference.PauseDelta);
             UseMorphAnal = AddInPreference.CurrentUser.UseMorphAnal;
             ReadSpace = AddInPreference.CurrentUser.ReadSpace;
             ReadBrackets = AddInPreference.CurrentUser.ReadBrackets;

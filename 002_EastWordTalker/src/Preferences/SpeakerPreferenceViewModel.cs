@@ -17,8 +17,8 @@ namespace East.WordTalker.Preferences
             this.preference = preference;
             TtsNameItems = ttsNames;
             TtsName = preference.TtsName;
-            Volume = new RangeViewModel(0, 100, preference.Volume, 10);
-            Rate = new RangeViewModel(-10, 10, preference.Rate, 1);
+            Volume = new RangeViewModel(SpeakerPreference.VolumeMin, SpeakerPreference.VolumeMax, preference.Volume, SpeakerPreference.VolumeDelta);
+            Rate = new RangeViewModel(SpeakerPreference.RateMin, SpeakerPreference.RateMax, preference.Rate, SpeakerPreference.RateDelta);
             // Falls back to the first listed voice when none is stored or the stored one is not
             // listed; an empty list makes First throw InvalidOperationException.
             if (string.IsNullOrEmpty(TtsName) || !TtsNameItems.Contains(TtsName))
