@@ -106,17 +106,9 @@ namespace East.WordTalker.Pane
             var item = Items.FirstOrDefault(e => e.Path == path);
             if (item != null)
             {
-                Globals.ThisAddIn.DeleteRecentFile(item.Path);
-                Items.Remove(item);
+                this.RemoveFromRecent(item);
                 // Pin is dropped too, so a removed recent file does not stay persisted as pinned.
                 Pins.Remove(item.Path);
-                // A favourite stays listed as a favourite only; adding it back lets the lists see
-                // the change.
-                item.Recent = false;
-                if (item.Favorite.Value)
-                {
-                    Items.Add(item);
-                }
             }
         }
 
@@ -125,13 +117,20 @@ namespace East.WordTalker.Pane
             // ToList snapshots the matches so Items can be changed while looping.
             foreach (var item in Items.Where(e => e.Recent && !e.Pin.Value).ToList())
             {
-                Globals.ThisAddIn.DeleteRecentFile(item.Path);
-                Items.Remove(item);
-                item.Recent = false;
-                if (item.Favorite.Value)
-                {
-                    Items.Add(item);
-                }
+                this.RemoveFromRecent(item);
+            }
+        }
+
+        private void RemoveFromRecent(FileItem item)
+        {
+            Globals.ThisAddIn.DeleteRecentFile(item.Path);
+            Items.Remove(item);
+            // A favourite stays listed as a favourite only; adding it back lets the lists see
+            // the change.
+            item.Recent = false;
+            if (item.Favorite.Value)
+            {
+                Items.Add(item);
             }
         }
 
